@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements.Android;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -27,7 +27,7 @@ public class AdsManager : MonoBehaviour {
 
 	protected double startTime;
 	protected double lastAdDisplayedTime;
-	protected string adsConfigURL = "http://www.ralnozo.com/dev/hopswap/admob_config.xml";
+	public string adsConfigURL = "http://www.ralnozo.com/dev/hopswap/admob_config.xml";
 	protected string platformFilter = "android";
 
 	protected float delayBeforeDisplayingAd = 0;

@@ -1,4 +1,3 @@
-using GAF.AssetTypes;
 using UnityEngine;
 using UnityEngine.Events;
 

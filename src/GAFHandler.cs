@@ -39,4 +39,48 @@ public class GAFHandler : MonoBehaviour {
 		// -1 means no frame has been processed yet.
 		frame = -1;
 	}
+
+	/// <summary>
+	/// Follows the clip's current frame: each frame passed plays its sound once, and the first
+	/// Update that finds the movie finished invokes endOfMovieAction, once.
+	/// </summary>
+	void Update() {
+		if (finished) return;
+
+		int current;
+		bool playing;
+		if (gafMovie != null) {
+			current = gafMovie.currentFrame;
+			playing = gafMovie.playing;
+			totalFrames = gafMovie.frameCount;
+		} else if (gafBakedMovie != null) {
+			current = gafBakedMovie.currentFrame;
+			playing = gafBakedMovie.playing;
+			totalFrames = gafBakedMovie.frameCount;
+		} else {
+			return;
+		}
+
+		// Nothing counts until the clip has started playing.
+		if (!began) {
+			if (!playing) return;
+			began = true;
+		}
+
+		// Steps through every frame up to the clip's, so a sound on a frame the clip skipped
+		// still plays.
+		while (frame < current) {
+			frame++;
+			if (soundEvents.ContainsKey(frame) && !playedSound.ContainsKey(frame)) {
+				playedSound[frame] = true;
+				SoundManager.PlaySound(soundEvents[frame], 1);
+			}
+		}
+
+		// Finished on reaching the last frame, or when the clip stops playing before it.
+		if (frame >= totalFrames - 1 || !playing) {
+			finished = true;
+			if (endOfMovieAction != null) endOfMovieAction.Invoke();
+		}
+	}
 }

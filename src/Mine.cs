@@ -18,9 +18,9 @@ public class Mine : Tile {
 		trans = null;
 		switch(id) {
 			case "MineSmall":
-				// Small mines use the same scene set in every world; others pick by world.
+				// Small mines have a smaller sensor and their own scenes, picked by world like the others.
 				collider.radius = 6f;
-				sceneSet = "small";
+				sceneSet = "small" + world;
 				break;
 			default:
 				sceneSet = "idle" + world;

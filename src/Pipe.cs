@@ -129,9 +129,9 @@ public class Pipe : Tile
 
   public void Hit(Collider2D c)
   {
-    // A pipe that was just used ignores hits for EXIT_DELAY frames, and only a player in the
-    // NORMAL state can enter.
-    if (Tile.gc.frameCount - exitCount > EXIT_DELAY && Tile.gc.player.state == Player.State.NORMAL)
+    // A pipe that was just used ignores hits for EXIT_DELAY frames, and only a running player (IDLE
+    // state) can enter.
+    if (Tile.gc.frameCount - exitCount > EXIT_DELAY && Tile.gc.player.state == Player.State.IDLE)
     {
       EnterPipe();
     }

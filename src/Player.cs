@@ -565,7 +565,7 @@ public class Player : Actor {
 		Collider2D addPufferFx = null;
 
 		// cannot be on the floor when moving away from it
-		if ((world == Tile.World.A && body.velocity.y > TOLERANCE) || (world == Tile.World.B && body.velocity.y < -0.0001f)) {
+		if ((world == Tile.World.A && body.velocity.y > RAY_TOLERANCE) || (world == Tile.World.B && body.velocity.y < -0.0001f)) {
 			return;
 		}
 
@@ -1061,7 +1061,7 @@ public class Player : Actor {
 	}
 
 	public override void Death() {
-		if (!active || Tile.gc.state != GameController.State.PLAY) return;
+		if (!active || Tile.gc.state != GameController.State.IDLE) return;
 		
 		Tile.gc.camControl.Shake(0, 5);
 

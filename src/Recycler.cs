@@ -103,8 +103,8 @@ public class Recycler : MonoBehaviour {
 		return result;
 	}
 
-    public static SpriteRenderer Get(Vector3 v, Sprite sprite, string sortingLayerName, string name = null, Transform parent = null) {
-        SpriteRenderer result = Get<SpriteRenderer>(v,name,parent);
+    public static SpriteRenderer Get(Vector3 v, Sprite sprite, string sortingLayerName, string name = null, Transform Parent = null) {
+        SpriteRenderer result = Get<SpriteRenderer>(v,name,Parent);
         result.enabled = true;        
 		result.color = Tile.SHOW_COL;
         result.flipX = false;
@@ -114,13 +114,13 @@ public class Recycler : MonoBehaviour {
         return result;
     }
 
-    public static BoxCollider2D Get(Vector3 v, Vector2 size, Vector2 offset, string name = null, Transform parent = null, int layer = 0) {
-        BoxCollider2D result = Get<BoxCollider2D>(v,name,parent);
+    public static BoxCollider2D Get(Vector3 Position, Vector2 Size, Vector2 Offset = default(Vector2), string Name = null, Transform Parent = null, int Layer = 0) {
+        BoxCollider2D result = Get<BoxCollider2D>(Position,Name,Parent);
         result.enabled = true;
-        result.size = size;
-        result.offset = offset;
+        result.size = Size;
+        result.offset = Offset;
         result.sharedMaterial = inst.defaultMaterial;
-        result.gameObject.layer = layer;
+        result.gameObject.layer = Layer;
         result.isTrigger = false;
 		return result;
     }
@@ -134,6 +134,10 @@ public class Recycler : MonoBehaviour {
         result.gameObject.layer = layer;
         result.isTrigger = false;
 		return result;
+    }
+
+    public static T Get<T>(Vector3 v, float radius, Vector2 offset, string name = null, Transform parent = null, int layer = 0) where T : CircleCollider2D {
+        return Get(v, radius, offset, name, parent, layer) as T;
     }
 
     public static PlatformEffector2D Get(Vector3 v, Vector2 size, Vector2 offset, int colliderMask, string name = null, Transform parent = null, int layer = 0) {

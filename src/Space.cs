@@ -117,7 +117,7 @@ public class Space : Tile
 						 "flip" + world,
 						 Lib.inst.spaceFlipScenes,
 						 "to" + world,
-						 backAnimation: "back");
+						 layer: "back");
 		} else
 		{
 			// Turns off their ground anim
@@ -128,7 +128,7 @@ public class Space : Tile
 						 "flip" + Tile.FLIP_WORLD[world],
 						 Lib.inst.spaceFlipScenes,
 						 "to" + FLIP_WORLD[world],
-						 backAnimation: "back");
+						 layer: "back");
 		}
 
 		renderer.sprite = sprite;

@@ -39,7 +39,7 @@ public class Spring : Tile
     /// </summary>
     public void Hit(Collision2D c)
     {
-        if (gc.player.state == Player.State.RUN)
+        if (gc.player.state == Player.State.IDLE)
         {
             collisionBuffer = c;
             BoostBuffer();

@@ -19,6 +19,12 @@ public class Switch : Tile
         map.AddColliderExit(collider, Exit);
     }
 
+    // The key of this switch's setting in the map; GetSwitchSetting reads the same one.
+    public string SwitchId()
+    {
+        return chunk.name + chunkPos;
+    }
+
     // Tell actor tile at Conn to SwitchToggle
     public void Propagate()
     {

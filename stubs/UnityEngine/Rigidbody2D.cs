@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine's Rigidbody2D: velocity and gravity scale moved each fixed step by
+// the plain physics step (see PhysicsStep); kinematic bodies move by velocity without collisions.
+using System;
+
+namespace UnityEngine {
+	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+	public enum ForceMode2D { Force = 0, Impulse = 1 }
+
+	[Flags]
+	public enum RigidbodyConstraints2D {
+		None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7
+	}
+
+	public class Rigidbody2D : Component {
+		Vector2 v;
+		float gScale = 1f;
+		RigidbodyType2D type;
+		RigidbodyConstraints2D freeze;
+
+		public Vector2 velocity { get { return v; } set { v = value; } }
+		public float angularVelocity { get; set; }
+		public float gravityScale { get { return gScale; } set { gScale = value; } }
+		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
+		public bool simulated { get; set; } = true;
+		public RigidbodyType2D bodyType { get { return type; } set { type = value; } }
+		public bool isKinematic {
+			get { return type == RigidbodyType2D.Kinematic; }
+			set { type = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
+		}
+		public RigidbodyConstraints2D constraints { get { return freeze; } set { freeze = value; } }
+		public bool freezeRotation {
+			get { return (freeze & RigidbodyConstraints2D.FreezeRotation) != 0; }
+			set { freeze = value ? freeze | RigidbodyConstraints2D.FreezeRotation : freeze & ~RigidbodyConstraints2D.FreezeRotation; }
+		}
+
+		public Vector2 position {
+			get { return go.tr.position; }
+			set { Vector3 p = go.tr.position; go.tr.position = new Vector3(value.x, value.y, p.z); }
+		}
+		public float rotation { get { return go.tr.eulerAngles.z; } }
+
+		public void MovePosition(Vector2 position) { this.position = position; }
+		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) {
+			v += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
+		}
+
+		internal bool Live { get { return !destroyed && simulated && go.IsLive; } }
+	}
+}
