@@ -5,7 +5,7 @@ namespace UnityEngine {
 	public class CircleCollider2D : Collider2D {
 		float r = 0.5f;
 
-		public float radius { get { return r; } set { r = value; } }
+		public float radius { get { return r; } set { r = value; Transform.changes++; } }
 
 		internal override Vector2 Half(Vector3 s) {
 			float e = Math.Abs(r) * Math.Max(Math.Abs(s.x), Math.Abs(s.y));

@@ -10,8 +10,11 @@ namespace UnityEngine {
 		bool effector;
 		PhysicsMaterial2D material;
 
+		[NonSerialized] int boxStamp = -1;
+		[NonSerialized] Vector2 boxCenter, boxHalf;
+
 		public bool isTrigger { get { return trigger; } set { trigger = value; } }
-		public Vector2 offset { get { return off; } set { off = value; } }
+		public Vector2 offset { get { return off; } set { off = value; Transform.changes++; } }
 		public bool usedByEffector { get { return effector; } set { effector = value; } }
 		public PhysicsMaterial2D sharedMaterial { get { return material; } set { material = value; } }
 		public float density { get; set; } = 1f;
@@ -45,7 +48,15 @@ namespace UnityEngine {
 		internal virtual Vector2 Half(Vector3 scale) { return Vector2.zero; }
 
 		// The collider's box relative to a point (normally its body's position) and its half size.
-		internal void Box(out Vector2 center, out Vector2 half) { Box(Vector3.zero, out center, out half); }
+		// World box, cached until any transform or collider shape changes.
+		internal void Box(out Vector2 center, out Vector2 half) {
+			if (boxStamp != Transform.changes) {
+				Box(Vector3.zero, out boxCenter, out boxHalf);
+				boxStamp = Transform.changes;
+			}
+			center = boxCenter;
+			half = boxHalf;
+		}
 		internal void Box(Vector3 relativeTo, out Vector2 center, out Vector2 half) {
 			Transform t = go.tr;
 			Quaternion r = t.rotation;

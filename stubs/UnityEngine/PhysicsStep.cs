@@ -35,9 +35,12 @@ namespace UnityEngine {
 
 		static List<Shape> Shapes() {
 			List<Shape> r = new List<Shape>();
+			Dictionary<GameObject, Rigidbody2D> bodyOf = new Dictionary<GameObject, Rigidbody2D>();
+			foreach (Rigidbody2D b in Runtime.bodies) if (!b.destroyed && !bodyOf.ContainsKey(b.go)) bodyOf[b.go] = b;
 			foreach (Collider2D c in Runtime.colliders) {
 				if (!c.Live) continue;
-				Rigidbody2D rb = c.attachedRigidbody;
+				Rigidbody2D rb = null;
+				if (bodyOf.Count > 0) for (Transform t = c.go.tr; t != null && !bodyOf.TryGetValue(t.go, out rb); t = t.parentT) { }
 				if (rb != null && !rb.simulated) continue;
 				Shape s = new Shape { c = c, owner = rb };
 				Measure(s);
@@ -83,9 +86,10 @@ namespace UnityEngine {
 						relMax.Add(ctr + h);
 					}
 					if (mine.Count > 0) {
-						PushOut(rb, mine, relMin, relMax, shapes, ref pos, ref v, now);
-						Move(rb, 0, v.x * dt, mine, relMin, relMax, shapes, ref pos, ref v, now);
-						Move(rb, 1, v.y * dt, mine, relMin, relMax, shapes, ref pos, ref v, now);
+						List<Shape> near = Near(rb, shapes, pos, relMin, relMax, v * dt);
+						PushOut(rb, mine, relMin, relMax, near, ref pos, ref v, now);
+						Move(rb, 0, v.x * dt, mine, relMin, relMax, near, ref pos, ref v, now);
+						Move(rb, 1, v.y * dt, mine, relMin, relMax, near, ref pos, ref v, now);
 					} else {
 						pos += v * dt;
 					}
@@ -100,6 +104,21 @@ namespace UnityEngine {
 			}
 			SendContacts(now);
 			SendTriggers();
+		}
+
+		// Solid shapes of other owners within reach of the body's move this step.
+		static List<Shape> Near(Rigidbody2D rb, List<Shape> shapes, Vector2 pos, List<Vector2> relMin, List<Vector2> relMax, Vector2 move) {
+			Vector2 min = relMin[0], max = relMax[0];
+			for (int i = 1; i < relMin.Count; i++) { min = Vector2.Min(min, relMin[i]); max = Vector2.Max(max, relMax[i]); }
+			Vector2 reach = new Vector2(Math.Abs(move.x), Math.Abs(move.y)) + new Vector2(1f, 1f);
+			min = pos + min - reach;
+			max = pos + max + reach;
+			List<Shape> r = new List<Shape>();
+			foreach (Shape s in shapes) {
+				if (s.owner == rb || s.c.isTrigger) continue;
+				if (s.min.x <= max.x && s.max.x >= min.x && s.min.y <= max.y && s.max.y >= min.y) r.Add(s);
+			}
+			return r;
 		}
 
 		// Something moved into the body by transform: push the body out along the shallowest axis.

@@ -138,6 +138,7 @@ namespace UnityEngine {
 			old.destroyed = true;
 			go.tr = rt;
 			go.components[0] = rt;
+			Transform.changes++;
 		}
 
 		static void Wake(MonoBehaviour mb) {

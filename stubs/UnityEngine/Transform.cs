@@ -9,22 +9,24 @@ namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
 		[NonSerialized] internal Transform parentT;
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
+		// Bumped by every change of any transform, so cached world boxes know when to recompute.
+		[NonSerialized] internal static int changes;
 		internal Vector3 lp;
 		internal Quaternion lr = Quaternion.identity;
 		internal Vector3 ls = Vector3.one;
 
-		public Vector3 localPosition { get { return lp; } set { lp = value; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
-		public Vector3 localScale { get { return ls; } set { ls = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
+		public Vector3 localPosition { get { return lp; } set { lp = value; changes++; } }
+		public Quaternion localRotation { get { return lr; } set { lr = value; changes++; } }
+		public Vector3 localScale { get { return ls; } set { ls = value; changes++; } }
+		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position {
 			get { return parentT == null ? lp : parentT.position + lp; }
-			set { lp = parentT == null ? value : value - parentT.position; }
+			set { lp = parentT == null ? value : value - parentT.position; changes++; }
 		}
 		public Quaternion rotation {
 			get { return parentT == null ? lr : parentT.rotation * lr; }
-			set { lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+			set { lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; changes++; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale {
@@ -52,6 +54,7 @@ namespace UnityEngine {
 			Quaternion wr = rotation;
 			parentT?.children.Remove(this);
 			parentT = p;
+			changes++;
 			p?.children.Add(this);
 			if (worldPositionStays) {
 				position = wp;
