@@ -71,6 +71,15 @@ public static class Play {
 	public static void Place(int x, int y) {
 		player.transform.localPosition = global::Tile.ScreenVec(new Pos(x, y)) + new Vector3(0, -8);
 		player.body.velocity = Vector2.zero;
+		gc.CameraStart();
+		gc.map.ChunkCheck();
+	}
+
+	/// <summary>
+	/// The first live tile with the level name.
+	/// </summary>
+	public static T Find<T>(string id) where T : global::Tile {
+		return (T)gc.map.allTiles.Find(t => t.id == id && t.active);
 	}
 
 	public static Chunk Chunk(string name) {

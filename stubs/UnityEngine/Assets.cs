@@ -21,9 +21,6 @@ namespace UnityEngine {
 		internal AudioClip(string name, float length) { this.name = name; seconds = length; }
 
 		public float length { get { return seconds; } }
-		public int channels { get { return 1; } }
-		public int frequency { get { return 44100; } }
-		public int samples { get { return (int)(seconds * 44100); } }
 	}
 
 	public class Font : Object {

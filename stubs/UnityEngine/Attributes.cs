@@ -26,18 +26,6 @@ namespace UnityEngine {
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : Attribute {
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : Attribute {
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
 	public class MultilineAttribute : Attribute {
 		public readonly int lines;
 		public MultilineAttribute() { lines = 3; }

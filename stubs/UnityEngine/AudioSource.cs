@@ -27,8 +27,6 @@ namespace UnityEngine {
 		public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
 		public float pitch { get { return pit; } set { pit = value; } }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 
 		float Elapsed { get { return startTime + (float)((Time.unscaledTimeD - startedAt) * Math.Abs(pit)); } }
 
@@ -61,7 +59,6 @@ namespace UnityEngine {
 		}
 		public void Stop() { playing = paused = false; startTime = 0f; }
 		public void Pause() { if (playing && !paused) { startTime = time; paused = true; } }
-		public void UnPause() { if (paused) { paused = false; startedAt = Time.unscaledTimeD; } }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) Record(clip, volumeScale, true); }
 

@@ -11,7 +11,6 @@ namespace UnityEngine {
 		Color bg = new Color(0.19f, 0.3f, 0.47f, 0f);
 		CameraClearFlags clear = CameraClearFlags.Skybox;
 		RenderTexture target;
-		float camDepth;
 
 		public static Camera main {
 			get {
@@ -32,25 +31,8 @@ namespace UnityEngine {
 		public Color backgroundColor { get { return bg; } set { bg = value; } }
 		public CameraClearFlags clearFlags { get { return clear; } set { clear = value; } }
 		public RenderTexture targetTexture { get { return target; } set { target = value; } }
-		public float depth { get { return camDepth; } set { camDepth = value; } }
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		public Matrix4x4 projectionMatrix { get { return Matrix4x4.identity; } set { } }
 
 		public void Render() { }
-
-		// Orthographic mapping between screen pixels and world units around the camera's position.
-		public Vector3 ScreenToWorldPoint(Vector3 p) {
-			float unit = 2f * size / Screen.height;
-			Vector3 c = go.tr.position;
-			return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 p) {
-			float unit = 2f * size / Screen.height;
-			Vector3 c = go.tr.position;
-			return new Vector3((p.x - c.x) / unit + Screen.width / 2f, (p.y - c.y) / unit + Screen.height / 2f, p.z - c.z);
-		}
 	}
 }

@@ -17,7 +17,6 @@ namespace UnityEngine {
 		public Vector2 offset { get { return off; } set { off = value; Transform.changes++; } }
 		public bool usedByEffector { get { return effector; } set { effector = value; } }
 		public PhysicsMaterial2D sharedMaterial { get { return material; } set { material = value; } }
-		public float density { get; set; } = 1f;
 
 		public Rigidbody2D attachedRigidbody {
 			get {
@@ -35,12 +34,6 @@ namespace UnityEngine {
 				Box(out c, out h);
 				return new Bounds(new Vector3(c.x, c.y, go.tr.position.z), new Vector3(h.x * 2f, h.y * 2f, 0f));
 			}
-		}
-
-		public bool OverlapPoint(Vector2 point) {
-			Vector2 c, h;
-			Box(out c, out h);
-			return Math.Abs(point.x - c.x) <= h.x && Math.Abs(point.y - c.y) <= h.y;
 		}
 
 		internal bool Live { get { return !destroyed && enabled && go.IsLive; } }

@@ -7,10 +7,6 @@ namespace UnityEngine {
 		public Vector2 normal { get; internal set; }
 		public Collider2D collider { get; internal set; }
 		public Collider2D otherCollider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Rigidbody2D otherRigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
-		public float separation { get; internal set; }
-		public Vector2 relativeVelocity { get; internal set; }
 	}
 
 	public class Collision2D {
@@ -25,9 +21,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return other != null ? other.gameObject : null; } }
 		public Transform transform { get { return other != null ? other.transform : null; } }
 		public ContactPoint2D[] contacts { get { return points; } }
-		public int contactCount { get { return points.Length; } }
-		public ContactPoint2D GetContact(int index) { return points[index]; }
 		public Vector2 relativeVelocity { get { return relVel; } }
-		public bool enabled { get { return true; } }
 	}
 }

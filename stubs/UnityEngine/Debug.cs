@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Debug: logging (quiet unless the host turns printing on; errors are
-// always kept in Engine.Errors and written to standard error), Break and drawing as no-ops.
+// always kept in Engine.Errors and written to standard error); Break is a no-op.
 using System;
 
 namespace UnityEngine {
@@ -8,21 +8,14 @@ namespace UnityEngine {
 	}
 
 	public static class Debug {
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message) { Write(message); }
 		public static void Log(object message, Object context) { Write(message); }
-		public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(message); }
 		public static void LogWarning(object message, Object context) { Write(message); }
 		public static void LogError(object message) { Error(message == null ? "Null" : message.ToString()); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Error(exception.ToString()); }
 		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
 
 		static void Write(object message) {
 			if (Engine.PrintLog) Console.WriteLine(message == null ? "Null" : message.ToString());

@@ -134,10 +134,6 @@ namespace UnityEngine {
 		// Makes LayerMask.NameToLayer(name) give layer.
 		public static void SetLayerName(int layer, string name) { LayerMask.names[name] = layer; }
 
-		// URLs the game asked Application.OpenURL to open, and whether it called Application.Quit.
-		public static IList<string> OpenedUrls { get { return Application.openedUrls.AsReadOnly(); } }
-		public static bool QuitRequested { get { return Application.quitRequested; } }
-
 		// Clicks a button as a pointer would: its listeners run if it is interactable and active.
 		public static bool Click(UI.Button button) {
 			if (button == null || !button.interactable || !button.isActiveAndEnabled) return false;

@@ -98,12 +98,5 @@ namespace UnityEngine {
 			foreach (Component c in g.components) if (c is T t && !c.destroyed) r.Add(t);
 			foreach (Transform child in g.tr.children) Collect(child.go, includeInactive, r);
 		}
-		public T GetComponentInParent<T>() {
-			for (Transform t = tr; t != null; t = t.parentT) {
-				T c = t.go.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 	}
 }

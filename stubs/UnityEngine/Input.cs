@@ -4,16 +4,6 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch {
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public TouchPhase phase;
-		public int tapCount;
-	}
-
 	public static class Input {
 		internal static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> taps = new HashSet<KeyCode>();
@@ -47,8 +37,6 @@ namespace UnityEngine {
 		public static bool GetKey(KeyCode key) { return now.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKey { get { return now.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		public static bool GetMouseButton(int button) { return now.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
@@ -56,8 +44,6 @@ namespace UnityEngine {
 		public static Vector3 mousePosition { get { return mouse; } }
 
 		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 
 		// No smoothing: GetAxis gives the same value as GetAxisRaw.
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }

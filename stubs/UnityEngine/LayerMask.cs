@@ -19,20 +19,6 @@ namespace UnityEngine {
 			return name != null && names.TryGetValue(name, out layer) ? layer : -1;
 		}
 
-		public static string LayerToName(int layer) {
-			foreach (KeyValuePair<string, int> kv in names) if (kv.Value == layer) return kv.Key;
-			return "";
-		}
-
-		public static int GetMask(params string[] layerNames) {
-			int m = 0;
-			foreach (string n in layerNames) {
-				int l = NameToLayer(n);
-				if (l >= 0) m |= 1 << l;
-			}
-			return m;
-		}
-
 		internal static void ResetNames() {
 			names = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
 		}

@@ -6,20 +6,10 @@ namespace UnityEngine {
 		Dictionary<int, float> floats = new Dictionary<int, float>();
 
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-		public Material(Material source) {
-			shader = source.shader;
-			color = source.color;
-			name = source.name;
-			floats = new Dictionary<int, float>(source.floats);
-		}
 
 		public Shader shader { get; set; }
-		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
 
-		public void SetFloat(string name, float value) { floats[Shader.PropertyToID(name)] = value; }
 		public void SetFloat(int nameID, float value) { floats[nameID] = value; }
-		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
 		public float GetFloat(int nameID) { float v; return floats.TryGetValue(nameID, out v) ? v : 0f; }
 		public bool SetPass(int pass) { return true; }
 	}

@@ -6,14 +6,5 @@ namespace UnityEngine {
 		public static Matrix4x4 identity {
 			get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 }; }
 		}
-
-		public Vector3 MultiplyPoint(Vector3 p) {
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			if (w == 0f) w = 1f;
-			return new Vector3(
-				(m00 * p.x + m01 * p.y + m02 * p.z + m03) / w,
-				(m10 * p.x + m11 * p.y + m12 * p.z + m13) / w,
-				(m20 * p.x + m21 * p.y + m22 * p.z + m23) / w);
-		}
 	}
 }

@@ -10,8 +10,6 @@ namespace UnityEngine {
 		[NonSerialized] internal bool started;
 		[NonSerialized] internal bool enableSent;
 
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			if (routine == null) return null;
 			if (!go.IsLive) {
@@ -37,8 +35,7 @@ namespace UnityEngine {
 		public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, c => c.method == methodName); }
 		public void StopAllCoroutines() { Runtime.StopCoroutines(this, c => true); }
 
-		public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time); }
 		public void CancelInvoke() { Runtime.invokes.RemoveAll(i => i.owner == (object)this); }
 		public void CancelInvoke(string methodName) { Runtime.invokes.RemoveAll(i => i.owner == (object)this && i.method.Name == methodName); }
 		public bool IsInvoking() { return Runtime.invokes.Exists(i => i.owner == (object)this); }

@@ -66,10 +66,5 @@ namespace UnityEngine {
 			foreach (Object o in Runtime.FindAll(typeof(T), false)) r.Add((T)o);
 			return r.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) { return Runtime.FindAll(type, false).ToArray(); }
-		public static T FindObjectOfType<T>() where T : Object {
-			List<Object> all = Runtime.FindAll(typeof(T), false);
-			return all.Count > 0 ? (T)all[0] : null;
-		}
 	}
 }

@@ -47,20 +47,10 @@ namespace UnityEngine {
 		}
 
 		// Nearest hit; a ray starting inside (or on the edge of) a collider hits it at distance 0.
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = AllLayers) {
-			RaycastHit2D[] all = Cast(origin, direction, distance, layerMask, true);
-			return all.Length > 0 ? all[0] : new RaycastHit2D();
-		}
-
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = AllLayers) {
-			return Cast(origin, direction, distance, layerMask, false);
-		}
-
-		static RaycastHit2D[] Cast(Vector2 o, Vector2 direction, float maxDistance, int layerMask, bool nearestOnly) {
-			List<RaycastHit2D> hits = new List<RaycastHit2D>();
+		public static RaycastHit2D Raycast(Vector2 o, Vector2 direction, float maxDistance = Mathf.Infinity, int layerMask = AllLayers) {
 			Vector2 d = direction.normalized;
-			if (d == Vector2.zero || maxDistance < 0f) return hits.ToArray();
 			RaycastHit2D best = new RaycastHit2D();
+			if (d == Vector2.zero || maxDistance < 0f) return best;
 			foreach (Collider2D c in Candidates(layerMask)) {
 				Vector2 ctr, h;
 				c.Box(out ctr, out h);
@@ -74,16 +64,13 @@ namespace UnityEngine {
 				} else if (!Slab(o, d, min, max, out t, out n) || t > maxDistance) {
 					continue;
 				}
-				RaycastHit2D hit = new RaycastHit2D {
+				if (best.collider != null && t >= best.distance) continue;
+				best = new RaycastHit2D {
 					collider = c, distance = t, point = o + d * t, normal = n,
 					fraction = float.IsInfinity(maxDistance) ? t : (maxDistance > 0f ? t / maxDistance : 0f)
 				};
-				if (!nearestOnly) hits.Add(hit);
-				else if (best.collider == null || t < best.distance) best = hit;
 			}
-			if (nearestOnly) { if (best.collider != null) hits.Add(best); }
-			else hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-			return hits.ToArray();
+			return best;
 		}
 
 		static bool Slab(Vector2 o, Vector2 d, Vector2 min, Vector2 max, out float tEnter, out Vector2 normal) {
@@ -118,11 +105,6 @@ namespace UnityEngine {
 			return r.ToArray();
 		}
 
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = AllLayers) {
-			Collider2D[] all = OverlapCircleAll(point, radius, layerMask);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = AllLayers) {
 			Vector2 min = Vector2.Min(pointA, pointB), max = Vector2.Max(pointA, pointB);
 			List<Collider2D> r = new List<Collider2D>();
@@ -132,15 +114,6 @@ namespace UnityEngine {
 				if (ctr.x - h.x <= max.x && ctr.x + h.x >= min.x && ctr.y - h.y <= max.y && ctr.y + h.y >= min.y) r.Add(c);
 			}
 			return r.ToArray();
-		}
-
-		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = AllLayers) {
-			Collider2D[] all = OverlapAreaAll(pointA, pointB, layerMask);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = AllLayers) {
-			return OverlapArea(point, point, layerMask);
 		}
 	}
 }

@@ -222,8 +222,8 @@ namespace UnityEngine {
 			Collision2D toSelf = new Collision2D { other = c.other, self = c.self, relVel = -c.relVel, points = new ContactPoint2D[0] };
 			Collision2D toOther = new Collision2D { other = c.self, self = c.other, relVel = c.relVel, points = new ContactPoint2D[0] };
 			if (withPoints) {
-				toSelf.points = new[] { new ContactPoint2D { point = c.point, normal = c.normal, collider = c.other, otherCollider = c.self, relativeVelocity = -c.relVel } };
-				toOther.points = new[] { new ContactPoint2D { point = c.point, normal = -c.normal, collider = c.self, otherCollider = c.other, relativeVelocity = c.relVel } };
+				toSelf.points = new[] { new ContactPoint2D { point = c.point, normal = c.normal, collider = c.other, otherCollider = c.self } };
+				toOther.points = new[] { new ContactPoint2D { point = c.point, normal = -c.normal, collider = c.self, otherCollider = c.other } };
 			}
 			SendTo(c.self, pick, toSelf);
 			SendTo(c.other, pick, toOther);

@@ -19,7 +19,6 @@ namespace UnityEngine {
 
 		public float surfaceArc { get { return surface; } set { surface = value; } }
 		public float sideArc { get { return side; } set { side = value; } }
-		public bool useOneWay { get; set; } = true;
 		public bool useOneWayGrouping { get { return grouping; } set { grouping = value; } }
 		public float rotationalOffset { get { return rotOffset; } set { rotOffset = value; } }
 

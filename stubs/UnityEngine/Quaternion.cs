@@ -61,11 +61,6 @@ namespace UnityEngine {
 
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static float Angle(Quaternion a, Quaternion b) {
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
-		}
-
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to) {
 			Vector3 f = from.normalized, t = to.normalized;
 			if (f == Vector3.zero || t == Vector3.zero) return identity;

@@ -35,7 +35,6 @@ namespace UnityEngine {
 			foreach (Object o in LoadAll(path, typeof(T))) r.Add((T)o);
 			return r.ToArray();
 		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance) {
 			List<Object> r = new List<Object>();
 			string dir = Path.Combine(Root, (path ?? "").Trim('/'));
@@ -60,7 +59,6 @@ namespace UnityEngine {
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		static List<string> Matching(string path) {
 			List<string> r = new List<string>();

@@ -4,7 +4,6 @@ using System;
 
 namespace UnityEngine {
 	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
 
 	[Flags]
 	public enum RigidbodyConstraints2D {
@@ -18,11 +17,9 @@ namespace UnityEngine {
 		RigidbodyConstraints2D freeze;
 
 		public Vector2 velocity { get { return v; } set { v = value; } }
-		public float angularVelocity { get; set; }
 		public float gravityScale { get { return gScale; } set { gScale = value; } }
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public bool simulated { get; set; } = true;
 		public RigidbodyType2D bodyType { get { return type; } set { type = value; } }
 		public bool isKinematic {
@@ -38,12 +35,6 @@ namespace UnityEngine {
 		public Vector2 position {
 			get { return go.tr.position; }
 			set { Vector3 p = go.tr.position; go.tr.position = new Vector3(value.x, value.y, p.z); }
-		}
-		public float rotation { get { return go.tr.eulerAngles.z; } }
-
-		public void MovePosition(Vector2 position) { this.position = position; }
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) {
-			v += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
 		}
 
 		internal bool Live { get { return !destroyed && simulated && go.IsLive; } }

@@ -19,7 +19,6 @@ namespace UnityEngine {
 		public MonoBehaviour owner;
 		public MethodInfo method;
 		public double at;
-		public float repeat;
 	}
 
 	internal static class Runtime {
@@ -361,13 +360,13 @@ namespace UnityEngine {
 
 		// ---- invoke ----
 
-		internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat) {
+		internal static void AddInvoke(MonoBehaviour mb, string name, float time) {
 			MethodInfo m = FindMethod(mb.GetType(), name);
 			if (m == null) {
 				Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called.");
 				return;
 			}
-			invokes.Add(new InvokeCall { owner = mb, method = m, at = Time.timeD + time, repeat = repeat });
+			invokes.Add(new InvokeCall { owner = mb, method = m, at = Time.timeD + time });
 		}
 
 		internal static void RunInvokes() {
@@ -375,8 +374,7 @@ namespace UnityEngine {
 				if (!invokes.Contains(inv)) continue;
 				if (Object.IsNull(inv.owner)) { invokes.Remove(inv); continue; }
 				if (!inv.owner.go.IsLive || Time.timeD + 1e-9 < inv.at) continue;
-				if (inv.repeat < 0f) invokes.Remove(inv);
-				else inv.at += Math.Max(inv.repeat, 1e-5f);
+				invokes.Remove(inv);
 				Call(inv.owner, inv.method);
 			}
 		}

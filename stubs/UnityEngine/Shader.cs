@@ -1,10 +1,9 @@
-// Stand-in for the Unity engine's Shader: a named shader (Find gives one per name) and property ids.
+// Stand-in for the Unity engine's Shader: a named shader; Find gives one per name.
 using System.Collections.Generic;
 
 namespace UnityEngine {
 	public sealed class Shader : Object {
 		static Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-		static Dictionary<string, int> ids = new Dictionary<string, int>();
 
 		Shader() { }
 
@@ -12,12 +11,6 @@ namespace UnityEngine {
 			Shader s;
 			if (!shaders.TryGetValue(name, out s)) shaders[name] = s = new Shader { name = name };
 			return s;
-		}
-
-		public static int PropertyToID(string name) {
-			int id;
-			if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1;
-			return id;
 		}
 	}
 }

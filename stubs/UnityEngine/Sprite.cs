@@ -15,7 +15,6 @@ namespace UnityEngine {
 
 		public Texture2D texture { get { return tex; } }
 		public Rect rect { get { return r; } }
-		public Rect textureRect { get { return r; } }
 		public float pixelsPerUnit { get { return ppu; } }
 		public Vector2 pivot { get { return new Vector2(normPivot.x * r.width, normPivot.y * r.height); } }
 		public Bounds bounds {

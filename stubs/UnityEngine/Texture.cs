@@ -3,7 +3,6 @@
 namespace UnityEngine {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Texture : Object {
 		internal int w, h;
@@ -11,7 +10,6 @@ namespace UnityEngine {
 		public virtual int width { get { return w; } set { w = value; } }
 		public virtual int height { get { return h; } set { h = value; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture {
@@ -20,9 +18,7 @@ namespace UnityEngine {
 
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 
 		// Width and height from a PNG's IHDR header; other data is not decoded.
 		internal static bool PngSize(byte[] b, out int width, out int height) {

@@ -2,7 +2,7 @@
 // inside FixedUpdate deltaTime and time give the fixed step values.
 namespace UnityEngine {
 	public static class Time {
-		internal static double timeD, unscaledTimeD, fixedTimeD, levelLoadD;
+		internal static double timeD, unscaledTimeD, fixedTimeD;
 		internal static bool inFixedStep;
 		internal static float frameTime = 1f / 30f;
 		static float scale = 1f;
@@ -10,19 +10,16 @@ namespace UnityEngine {
 
 		public static float time { get { return (float)(inFixedStep ? fixedTimeD : timeD); } }
 		public static float deltaTime { get { return inFixedStep ? fixedDt : frameTime * scale; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float unscaledDeltaTime { get { return frameTime; } }
 		public static float unscaledTime { get { return (float)unscaledTimeD; } }
-		public static float realtimeSinceStartup { get { return (float)unscaledTimeD; } }
 		public static float fixedTime { get { return (float)fixedTimeD; } }
 		public static float fixedDeltaTime { get { return fixedDt; } set { fixedDt = value > 0f ? value : 0.0001f; } }
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static float timeSinceLevelLoad { get { return (float)(timeD - levelLoadD); } }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }
 
 		internal static void Reset() {
-			timeD = unscaledTimeD = fixedTimeD = levelLoadD = 0;
+			timeD = unscaledTimeD = fixedTimeD = 0;
 			inFixedStep = false;
 			frameTime = fixedDt = 1f / 30f;
 			scale = 1f;

@@ -34,10 +34,8 @@ namespace UnityEngine {
 		}
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
@@ -74,16 +72,6 @@ namespace UnityEngine {
 			for (Transform t = this; t != null; t = t.parentT) if (t == p) return true;
 			return false;
 		}
-
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-		public void SetSiblingIndex(int index) {
-			if (parentT == null) return;
-			List<Transform> list = parentT.children;
-			list.Remove(this);
-			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		// Enumerates a copy, so children may be reparented or destroyed while iterating.
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }

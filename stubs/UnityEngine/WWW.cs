@@ -29,7 +29,6 @@ namespace UnityEngine {
 
 		public string url { get { return address; } }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string error { get { return err; } }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
@@ -45,7 +44,6 @@ namespace UnityEngine {
 		}
 		public override bool keepWaiting { get { return false; } }
 
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 		public void Dispose() { }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's coroutine types: Coroutine, YieldInstruction, WaitForSeconds,
-// WaitForSecondsRealtime, CustomYieldInstruction and AsyncOperation (what a coroutine may yield).
+// CustomYieldInstruction and AsyncOperation (what a coroutine may yield).
 using System;
 using System.Collections;
 
@@ -30,17 +30,10 @@ namespace UnityEngine {
 		public virtual void Reset() { }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction {
-		double until;
-		public WaitForSecondsRealtime(float time) { until = Time.unscaledTimeD + time; }
-		public override bool keepWaiting { get { return Time.unscaledTimeD < until; } }
-	}
-
 	public class AsyncOperation : YieldInstruction {
 		internal bool done;
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }

@@ -52,7 +52,6 @@ namespace UnityEngine.SceneManagement {
 			}
 			Runtime.Compact();
 			active = sceneName;
-			Time.levelLoadD = Time.timeD;
 			Action build;
 			if (builders.TryGetValue(sceneName, out build) && build != null) build();
 		}

@@ -6,11 +6,6 @@ namespace UnityEngine.UI {
 
 		public virtual Color color { get { return col; } set { col = value; } }
 		public bool raycastTarget { get; set; } = true;
-		public virtual Material material { get; set; }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-
-		public void SetAllDirty() { }
-		public virtual void SetNativeSize() { }
 	}
 }

@@ -25,6 +25,5 @@ namespace UnityEngine.UI {
 			set { target = value; }
 		}
 
-		public bool IsInteractable() { return canInteract; }
 	}
 }

@@ -8,6 +8,5 @@ namespace UnityEngine.UI {
 		public virtual string text { get { return str; } set { str = value ?? ""; } }
 		public Font font { get { return f; } set { f = value; } }
 		public int fontSize { get { return size; } set { size = value; } }
-		public TextAnchor alignment { get; set; }
 	}
 }
