@@ -73,6 +73,7 @@ public static class Play {
 		player.body.velocity = Vector2.zero;
 		gc.CameraStart();
 		gc.map.ChunkCheck();
+		gc.map.ChunkCheck();
 	}
 
 	/// <summary>
