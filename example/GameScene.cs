@@ -69,6 +69,7 @@ public static class GameScene {
 		gcObj.SetActive(false);
 		Lib lib = gcObj.AddComponent<Lib>();
 		FillLib(lib);
+		gcObj.AddComponent<FPS>();
 		Recycler recycler = gcObj.AddComponent<Recycler>();
 		recycler.poolAnchor = pool;
 		recycler.defaultAnchor = anchor;

@@ -54,6 +54,21 @@ public class PlayerTests {
 	}
 
 	[Fact]
+	public void ALedgeLetsTheRunnerJumpUpThroughItAndHoldsItsLanding() {
+		Play.Start();
+		Player p = Play.player;
+		// A ledge two tiles over the floor at x = 90 and 91.
+		Play.Place(89, -1);
+		Play.Frames(1);
+		Play.Press(KeyCode.UpArrow);
+		Assert.True(Play.Until(() => p.body.velocity.y < 0, 30));
+		Assert.True(Play.Until(() => p.stats.onFloor > 0, 30));
+		Assert.Equal(Tile.ScreenVec(new Pos(0, -2)).y + 8, p.transform.localPosition.y);
+		Assert.IsType<Tile>(p.floorTile);
+		Assert.NotNull(p.floorTile.effector);
+	}
+
+	[Fact]
 	public void DownSwapsThroughTheFloorLineAndUpSwapsBack() {
 		Play.Start();
 		Player p = Play.player;

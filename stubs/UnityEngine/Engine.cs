@@ -88,10 +88,10 @@ namespace UnityEngine {
 		// ---- prefabs ----
 
 		// A GameObject that is an asset, not part of the scene: it and its children get no Awake,
-		// Update or physics and are not found by FindObjectsOfType. Build it (children parented under
-		// it with SetParent, components, fields), then Instantiate it.
+		// Update or physics and are not found by FindObjectsOfType. Build it (children made with
+		// NewPrefab(name, parent) or parented under it before they get components), then Instantiate it.
 		public static GameObject NewPrefab(string name, Transform parent = null) {
-			GameObject go = new GameObject(name, false, parent == null, false);
+			GameObject go = new GameObject(name, false, true, false);
 			if (parent != null) go.transform.SetParent(parent, false);
 			return go;
 		}
