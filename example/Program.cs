@@ -106,7 +106,7 @@ public static class Program {
 	}
 
 	// A mouse drag of 40 pixels over three frames.
-	static void Swipe(string dir) {
+	public static void Swipe(string dir) {
 		Vector3 d;
 		switch (dir) {
 			case "up": d = new Vector3(0, 40); break;

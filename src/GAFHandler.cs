@@ -47,19 +47,11 @@ public class GAFHandler : MonoBehaviour {
 	void Update() {
 		if (finished) return;
 
-		int current;
-		bool playing;
-		if (gafMovie != null) {
-			current = gafMovie.currentFrame;
-			playing = gafMovie.playing;
-			totalFrames = gafMovie.frameCount;
-		} else if (gafBakedMovie != null) {
-			current = gafBakedMovie.currentFrame;
-			playing = gafBakedMovie.playing;
-			totalFrames = gafBakedMovie.frameCount;
-		} else {
-			return;
-		}
+		GAFMovieClip clip = gafMovie != null ? gafMovie : gafBakedMovie;
+		if (clip == null) return;
+		int current = clip.currentFrame;
+		bool playing = clip.playing;
+		totalFrames = clip.frameCount;
 
 		// Nothing counts until the clip has started playing.
 		if (!began) {

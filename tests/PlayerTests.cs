@@ -106,20 +106,9 @@ public class PlayerTests {
 		Play.Start();
 		Player p = Play.player;
 		Play.Frames(10);
-		Drag(new Vector3(-40, 0));
+		Program.Swipe("left");
 		Assert.Equal(Tile.Dir.LEFT, p.facing);
-		Drag(new Vector3(0, -40));
+		Program.Swipe("down");
 		Assert.Equal(Player.State.SWAP, p.state);
-	}
-
-	static void Drag(Vector3 d) {
-		Vector3 start = new Vector3(500, 300);
-		Engine.SetMousePosition(start);
-		Engine.SetMouseButton(0, true);
-		Engine.Frame();
-		Engine.SetMousePosition(start + d);
-		Engine.Frame();
-		Engine.SetMouseButton(0, false);
-		Engine.Frame();
 	}
 }

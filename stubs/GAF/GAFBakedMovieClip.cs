@@ -1,21 +1,7 @@
-// Stand-in for the GAF plug-in's baked movie clip component (namespace GAF.Core): no drawing, it
-// only counts its frames while playing, which is all GAFHandler reads.
-using UnityEngine;
-
+// Stand-in for the GAF plug-in's baked movie clip component (namespace GAF.Core): it counts its
+// frames as the movie clip stand-in does.
 namespace GAF.Core {
 
-	public class GAFBakedMovieClip : MonoBehaviour {
-		// Frames in the movie; set on the prefab.
-		public int frameCount = 1;
-		// Starts playing as soon as it exists and stops on its last frame.
-		public bool playing = true;
-		public int currentFrame = 0;
-
-		// One frame a step while game time runs, so a paused game holds the movie.
-		void Update() {
-			if (!playing || Time.timeScale == 0f) return;
-			if (currentFrame < frameCount - 1) currentFrame++;
-			else playing = false;
-		}
+	public class GAFBakedMovieClip : GAFMovieClip {
 	}
 }

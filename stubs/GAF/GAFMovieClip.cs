@@ -12,7 +12,7 @@ namespace GAF.Core {
 		public int currentFrame = 0;
 
 		// One frame a step while game time runs, so a paused game holds the movie.
-		void Update() {
+		protected void Update() {
 			if (!playing || Time.timeScale == 0f) return;
 			if (currentFrame < frameCount - 1) currentFrame++;
 			else playing = false;
