@@ -7,7 +7,6 @@ namespace UnityEngine {
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; ext = size * 0.5f; }
 
 		public Vector3 size { get { return ext * 2f; } set { ext = value * 0.5f; } }
-		public Vector3 extents { get { return ext; } set { ext = value; } }
 		public Vector3 min { get { return center - ext; } }
 		public Vector3 max { get { return center + ext; } }
 

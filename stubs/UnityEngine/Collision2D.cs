@@ -17,10 +17,8 @@ namespace UnityEngine {
 		public Collider2D collider { get { return other; } }
 		public Collider2D otherCollider { get { return self; } }
 		public Rigidbody2D rigidbody { get { return other != null ? other.attachedRigidbody : null; } }
-		public Rigidbody2D otherRigidbody { get { return self != null ? self.attachedRigidbody : null; } }
 		public GameObject gameObject { get { return other != null ? other.gameObject : null; } }
 		public Transform transform { get { return other != null ? other.transform : null; } }
 		public ContactPoint2D[] contacts { get { return points; } }
-		public Vector2 relativeVelocity { get { return relVel; } }
 	}
 }

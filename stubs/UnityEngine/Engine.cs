@@ -52,7 +52,6 @@ namespace UnityEngine {
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
 		// Unscaled duration of one frame in seconds (default 1/30).
-		public static float FrameTime { get { return Time.frameTime; } set { Time.frameTime = value; } }
 
 		// Destroys every object (OnDisable/OnDestroy run, their exceptions are only logged) and returns
 		// the whole stand-in to its starting state: time, input, physics settings and layer matrix,
@@ -103,10 +102,6 @@ namespace UnityEngine {
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.held.Add(key); else Input.held.Remove(key); }
 		// The key is held during the next frame only (down that frame, up the frame after).
 		public static void PressKey(KeyCode key) { Input.taps.Add(key); }
-		public static void ReleaseAllKeys() { Input.held.Clear(); Input.taps.Clear(); for (int i = 0; i < 3; i++) Input.mouseHeld[i] = false; }
-		// Overrides an axis ("Horizontal", "Vertical", "Mouse X", ...) until ClearAxis.
-		public static void SetAxis(string axis, float value) { Input.axisOverrides[axis] = value; }
-		public static void ClearAxis(string axis) { Input.axisOverrides.Remove(axis); }
 		public static void SetMousePosition(Vector3 position) { Input.mouse = position; }
 		public static void SetMouseButton(int button, bool down) { Input.mouseHeld[button] = down; }
 
@@ -124,13 +119,11 @@ namespace UnityEngine {
 		// Folder Resources.Load reads (default "Resources" in the working directory).
 		public static string ResourcesPath { get { return Resources.root; } set { Resources.Reset(value); } }
 		// Pixels per unit of sprites made from Resources images (default 1).
-		public static float ResourceSpritePixelsPerUnit { get { return Resources.spritePixelsPerUnit; } set { Resources.spritePixelsPerUnit = value; } }
 		// File PlayerPrefs are kept in (null: memory only); it is read on first use after this is set.
 		public static string PlayerPrefsPath { get { return PlayerPrefs.path; } set { PlayerPrefs.path = value; PlayerPrefs.Forget(); } }
 		public static RuntimePlatform Platform { get { return Application.currentPlatform; } set { Application.currentPlatform = value; } }
 		// Application.dataPath (default the working directory).
 		public static string DataPath { get { return Application.dataPath; } set { Application.data = value; } }
-		public static void SetScreenSize(int width, int height) { Screen.w = width; Screen.h = height; }
 		// Makes LayerMask.NameToLayer(name) give layer.
 		public static void SetLayerName(int layer, string name) { LayerMask.names[name] = layer; }
 

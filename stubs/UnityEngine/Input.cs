@@ -36,14 +36,12 @@ namespace UnityEngine {
 
 		public static bool GetKey(KeyCode key) { return now.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
 		public static bool GetMouseButton(int button) { return now.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
 		public static Vector3 mousePosition { get { return mouse; } }
 
-		public static int touchCount { get { return 0; } }
 
 		// No smoothing: GetAxis gives the same value as GetAxisRaw.
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }

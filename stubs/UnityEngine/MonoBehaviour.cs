@@ -33,7 +33,6 @@ namespace UnityEngine {
 		public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutines(this, c => c.routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Runtime.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, c => c.method == methodName); }
-		public void StopAllCoroutines() { Runtime.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time); }
 		public void CancelInvoke() { Runtime.invokes.RemoveAll(i => i.owner == (object)this); }

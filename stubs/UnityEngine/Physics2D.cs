@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public static class Physics2D {
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
 
 		internal static int[] matrix = NewMatrix();
@@ -35,7 +33,6 @@ namespace UnityEngine {
 			else { matrix[layer1] |= 1 << layer2; matrix[layer2] |= 1 << layer1; }
 		}
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (matrix[layer1] & (1 << layer2)) == 0; }
 
 		internal static bool LayersCollide(int a, int b) { return (matrix[a & 31] & (1 << (b & 31))) != 0; }
 

@@ -8,8 +8,6 @@ namespace UnityEngine {
 		Vector2 piv = new Vector2(0.5f, 0.5f);
 
 		public Vector2 sizeDelta { get { return size; } set { size = value; } }
-		public Vector2 anchorMin { get { return aMin; } set { aMin = value; } }
-		public Vector2 anchorMax { get { return aMax; } set { aMax = value; } }
 		public Vector2 pivot { get { return piv; } set { piv = value; } }
 		public Vector2 anchoredPosition {
 			get { return new Vector2(lp.x, lp.y); }

@@ -18,7 +18,6 @@ namespace UnityEngine {
 
 		public Vector2 velocity { get { return v; } set { v = value; } }
 		public float gravityScale { get { return gScale; } set { gScale = value; } }
-		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 		public bool simulated { get; set; } = true;
 		public RigidbodyType2D bodyType { get { return type; } set { type = value; } }
@@ -27,10 +26,6 @@ namespace UnityEngine {
 			set { type = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
 		}
 		public RigidbodyConstraints2D constraints { get { return freeze; } set { freeze = value; } }
-		public bool freezeRotation {
-			get { return (freeze & RigidbodyConstraints2D.FreezeRotation) != 0; }
-			set { freeze = value ? freeze | RigidbodyConstraints2D.FreezeRotation : freeze & ~RigidbodyConstraints2D.FreezeRotation; }
-		}
 
 		public Vector2 position {
 			get { return go.tr.position; }

@@ -5,6 +5,5 @@ namespace UnityEngine {
 
 		public static int width { get { return w; } }
 		public static int height { get { return h; } }
-		public static float dpi { get { return 96f; } }
 	}
 }

@@ -10,9 +10,6 @@ namespace UnityEngine {
 
 		public static float time { get { return (float)(inFixedStep ? fixedTimeD : timeD); } }
 		public static float deltaTime { get { return inFixedStep ? fixedDt : frameTime * scale; } }
-		public static float unscaledDeltaTime { get { return frameTime; } }
-		public static float unscaledTime { get { return (float)unscaledTimeD; } }
-		public static float fixedTime { get { return (float)fixedTimeD; } }
 		public static float fixedDeltaTime { get { return fixedDt; } set { fixedDt = value > 0f ? value : 0.0001f; } }
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static int frameCount { get; internal set; }

@@ -18,7 +18,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return lp; } set { lp = value; changes++; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; changes++; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; changes++; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position {
 			get { return parentT == null ? lp : parentT.position + lp; }

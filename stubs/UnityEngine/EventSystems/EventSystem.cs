@@ -17,8 +17,5 @@ namespace UnityEngine.EventSystems {
 
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public int pointerId { get; set; }
-		public int clickCount { get; set; }
-		public GameObject pointerEnter { get; set; }
 	}
 }

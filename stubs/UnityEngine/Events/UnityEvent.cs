@@ -11,7 +11,6 @@ namespace UnityEngine.Events {
 	public abstract class UnityEventBase {
 		internal List<Delegate> listeners = new List<Delegate>();
 
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		// Copy for Instantiate: the same listeners, with targets inside the copied objects remapped.
 		internal UnityEventBase CloneWith(Func<Delegate, Delegate> remap) {

@@ -9,8 +9,6 @@ namespace UnityEngine.SceneManagement {
 		internal string sceneName;
 
 		public string name { get { return sceneName; } }
-		public bool isLoaded { get { return sceneName != null; } }
-		public bool IsValid() { return sceneName != null; }
 	}
 
 	public static class SceneManager {

@@ -5,7 +5,6 @@ namespace UnityEngine.UI {
 		Color col = Color.white;
 
 		public virtual Color color { get { return col; } set { col = value; } }
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 }

@@ -6,8 +6,6 @@ namespace UnityEngine.UI {
 	[Serializable]
 	public struct SpriteState {
 		public Sprite highlightedSprite { get; set; }
-		public Sprite pressedSprite { get; set; }
-		public Sprite disabledSprite { get; set; }
 	}
 
 	public class Selectable : MonoBehaviour, IRectComponent {
