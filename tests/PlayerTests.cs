@@ -89,6 +89,30 @@ public class PlayerTests {
 	}
 
 	[Fact]
+	public void ASwapInTheAirEasesThroughTheFloorToTheMirroredHeight() {
+		Play.Start();
+		Player p = Play.player;
+		Play.Frames(10);
+		float line = p.transform.localPosition.y;
+		Play.Press(KeyCode.UpArrow);
+		Play.Frames(8);
+		float height = p.transform.localPosition.y - line;
+		Play.Press(KeyCode.DownArrow);
+		float low = line;
+		bool between = false;
+		Assert.True(Play.Until(() => {
+			float y = p.transform.localPosition.y;
+			between |= y > line && y < line + height;
+			low = Mathf.Min(low, y);
+			return p.state == Player.State.IDLE;
+		}, 60));
+		Assert.True(between);
+		Assert.Equal(Tile.World.B, p.world);
+		// The depth in world B is the height in world A, cut to whole half tiles.
+		Assert.Equal(line - Tile.NibbleDist(height, 8f, height - 24f), low, 3);
+	}
+
+	[Fact]
 	public void ATileOfWorldBUnderTheRunnerRefusesTheSwap() {
 		Play.Start();
 		Player p = Play.player;
