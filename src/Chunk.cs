@@ -211,16 +211,17 @@ public class Chunk {
               }
             } else if (name.Contains("Gem")) {
               gemsTotal++;
+              string gem = name;
               int n = 0;
-              while (name[name.Length - 1] == '+' || name[name.Length - 1] == '%') {
-                name = name.Substring(0, name.Length - 1);
+              while (gem[gem.Length - 1] == '+' || gem[gem.Length - 1] == '%') {
+                gem = gem.Substring(0, gem.Length - 1);
                 if (n++ > 6) {
                   break;
                 }
               }
               // Gem save key is chunk name + position + suffix-free name, so rotated gems share
               // one flag.
-              if (PlayerPrefs.GetInt(this.name+pos+name, 0) == 1) {
+              if (PlayerPrefs.GetInt(this.name+pos+gem, 0) == 1) {
                 gemsCollected++;
               }
             } else if (name.Contains("Player")) {
@@ -356,7 +357,7 @@ public class Chunk {
           if (!spike) {
             if (name == "Spikes") {
               floor[pos] = "SpikesLeft";
-              spike = true;
+              spike = floor[pos.Dir(prevDir,1)] == "Spikes";
             }
           } else if (floor[pos.Dir(prevDir,1)] != "Spikes") {
             floor[pos] = "SpikesRight";

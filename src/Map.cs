@@ -382,7 +382,7 @@ public class Map {
 		iterations = 0;
 		// The iteration cap limits work per call to 100 strips in each direction, so a large
 		// camera jump takes several calls to catch up.
-		while(right > rightX && rightX < width-1 && iterations++ < 100) {
+		while(right > rightX && rightX < width && iterations++ < 100) {
 			List<Tile> strip = new List<Tile>();
 			Chunk newChunk = GetChunkAt(rightX, 1);
 			newChunk.GetStrip(strip, rightX - newChunk.x);

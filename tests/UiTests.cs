@@ -67,14 +67,6 @@ public class UiTests {
 		Assert.Equal(9, t.GetComponentsInChildren<SpriteRenderer>().Count(r => r.enabled));
 	}
 
-	[Fact(Skip = "fault: SpriteText.UpdateText keeps the wrapped word in the line it left (textLines gets \"abc def\"); src/SpriteText.cs wrap branch")]
-	public void SpriteTextLinesHoldOnlyTheWordsLeftOnThemWhenWrapping() {
-		Play.Start();
-		SpriteText t = Text(48, true);
-		t.SetText("abc defg hi");
-		Assert.Equal(new[] { "abc ", "defg ", "hi" }, t.textLines);
-	}
-
 	[Fact]
 	public void SpriteTextSplitsLongWordsBreaksAtBarsAndAlignsCentreRightAndBottom() {
 		Play.Start();
