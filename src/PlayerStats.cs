@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The player prefab's component: its tuning values, run-time state and physics parts. It takes the
@@ -62,31 +63,21 @@ public class PlayerStats : MonoBehaviour {
 	}
 
 	void OnTriggerEnter2D(Collider2D other) {
-		if(map == null || player == null) {
-			return;
-		}
-		Map.PassCollider call;
-		if(map.colliderEnters.TryGetValue(other, out call)) {
-			call(other);
-		}
+		Pass(map == null ? null : map.colliderEnters, other);
 	}
 
 	void OnTriggerExit2D(Collider2D other) {
-		if(map == null || player == null) {
-			return;
-		}
-		Map.PassCollider call;
-		if(map.colliderExits.TryGetValue(other, out call)) {
-			call(other);
-		}
+		Pass(map == null ? null : map.colliderExits, other);
 	}
 
 	void OnTriggerStay2D(Collider2D other) {
-		if(map == null || player == null) {
-			return;
-		}
+		Pass(map == null ? null : map.colliderStays, other);
+	}
+
+	// Calls what a tile registered in the table for the other collider.
+	void Pass(Dictionary<Collider2D, Map.PassCollider> table, Collider2D other) {
 		Map.PassCollider call;
-		if(map.colliderStays.TryGetValue(other, out call)) {
+		if(table != null && player != null && table.TryGetValue(other, out call)) {
 			call(other);
 		}
 	}
