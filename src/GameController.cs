@@ -195,6 +195,8 @@ public class GameController : MonoBehaviour
 		IncentivizedAdListener.watchedAd = false;
 		
 		paused = false;
+		// A new game also follows an ending whose movie scene could not be loaded.
+		state = State.IDLE;
 	
 
 		// Scores

@@ -131,5 +131,8 @@ public class ObjectTests {
 		Assert.Contains(Engine.SoundLog, s => s.clip == "end-cannon-fire");
 		// The movie scene is not part of the scripts, so the transition falls back to a new game.
 		Assert.True(Play.Until(() => Play.gc.player != p, 100));
+		Assert.Equal(GameController.State.IDLE, Play.gc.state);
+		Play.Frames(10);
+		Assert.True(Play.gc.player.body.velocity.x > 0);
 	}
 }
