@@ -74,12 +74,9 @@ public class ChunkTests {
 		Assert.Equal(P(2, 1), c.checkpoint);
 		Assert.Equal(0, c.minY);
 		Assert.Equal(3, c.maxY);
-	}
 
-	[Fact]
-	public void EveryGemOfARotatedRunKeepsItsRotation() {
-		Play.Start();
-		Chunk c = Parse(Level(4, 2, 1, 1, "<floor>-:4,Floor:4</floor><entity>GemA+:2</entity>"));
+		// Every gem of a rotated run keeps its rotation.
+		c = Parse(Level(4, 2, 1, 1, "<floor>-:4,Floor:4</floor><entity>GemA+:2</entity>"));
 		Assert.Equal("GemA+", c.layers["entity"][P(0, 0)]);
 		Assert.Equal("GemA+", c.layers["entity"][P(1, 0)]);
 	}
@@ -127,12 +124,9 @@ public class ChunkTests {
 		Play.Start();
 		Chunk c = Parse(Level(7, 2, 1, 1, "<floor>-:7,Floor,Spikes:3,Floor,Spikes:2</floor>"));
 		Assert.Equal(new[] { "Floor", "SpikesLeft", "Spikes", "SpikesRight", "Floor", "SpikesLeft", "Spikes" }, FloorRow(c, 7, 1));
-	}
 
-	[Fact]
-	public void ASingleSpikeLeavesTheFloorAfterItAlone() {
-		Play.Start();
-		Chunk c = Parse(Level(4, 2, 1, 1, "<floor>-:4,Floor,Spikes,Floor:2</floor>"));
+		// A single spike leaves the floor after it alone.
+		c = Parse(Level(4, 2, 1, 1, "<floor>-:4,Floor,Spikes,Floor:2</floor>"));
 		Assert.Equal("Floor", c.layers["floor"][P(2, 1)]);
 		Assert.Equal("Floor", c.layers["floor"][P(3, 1)]);
 	}
