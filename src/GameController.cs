@@ -251,7 +251,11 @@ public class GameController : MonoBehaviour
 		camControl.SkipPan();
 		
 		debugInfo.enabled = false;
+		// The HUD hidden for the ending movie is back in every new game.
+		gameUI.gameObject.SetActive(true);
 
+		// Every new game starts from the level settings, as a reset already has them.
+		foreach (Chunk c in Map.chunkList) c.Reset();
 		map = new Map();
 
 		CameraStart();

@@ -280,16 +280,16 @@ public class Tile {
 	}
 
 	/// <summary>
-	/// Reads the world from the level name: the first A or B that ends a word, e.g. "DoorBClosed",
-	/// "PipeB7"; names without one keep the world they have.
-	/// </summary>
-	/// <summary>
 	/// The key a tile's saved state is kept under: chunk name, chunk position and level name.
 	/// </summary>
 	public string ChunkString() {
 		return chunk.name + chunkPos + id;
 	}
 
+	/// <summary>
+	/// Reads the world from the level name: the first A or B that ends a word, e.g. "DoorBClosed",
+	/// "PipeB7"; names without one keep the world they have.
+	/// </summary>
 	public void SetWorldById() {
 		for (int i = 1; i < id.Length; i++) {
 			if ((id[i] == 'A' || id[i] == 'B') && char.IsLower(id[i - 1])) {

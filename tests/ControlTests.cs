@@ -40,6 +40,20 @@ public class ControlTests {
 	}
 
 	[Fact]
+	public void ThePausePopUpQuitsToANewGameWithTheLevelAsNew() {
+		Play.Start();
+		// The switch at x = 58 turns the space blocks of works on.
+		Play.Place(55, -1);
+		Chunk.SpaceGroup blocks = Play.Chunk("works").spaceGroups.First(g => g.id == "SpaceAOff");
+		Assert.True(Play.Until(() => blocks.active, 100));
+		Player first = Play.player;
+		Play.Press(KeyCode.P);
+		Assert.True(Engine.Click(PopUp.activePopUp.quitButton));
+		Assert.True(Play.Until(() => Play.player != first, 60));
+		Assert.False(blocks.active);
+	}
+
+	[Fact]
 	public void ZeroMutesTheSoundsAndTheSettingIsSaved() {
 		Play.Start();
 		Play.Press(KeyCode.Alpha0);

@@ -122,6 +122,11 @@ public class ObjectTests {
 	public void TheEndCannonPlaysItsMovieAndThenEndsTheGame() {
 		Play.Start();
 		Player p = Play.player;
+		// The shooter at x = 164 is stomped on the way.
+		Play.Place(160, -1);
+		Shooter shooter = Play.Find<Shooter>("ShooterA");
+		p.transform.localPosition = shooter.transform.localPosition + new Vector3(0, 24);
+		Assert.True(Play.Until(() => !shooter.Alive(), 30));
 		Play.Place(178, -1);
 		Assert.True(Play.Until(() => Play.gc.state == GameController.State.ENDING, 100));
 		Assert.Equal(Player.State.ENDING, p.state);
@@ -132,6 +137,8 @@ public class ObjectTests {
 		// The movie scene is not part of the scripts, so the transition falls back to a new game.
 		Assert.True(Play.Until(() => Play.gc.player != p, 100));
 		Assert.Equal(GameController.State.IDLE, Play.gc.state);
+		Assert.True(Play.gc.gameUI.gameObject.activeSelf);
+		Assert.Empty(shooter.chunk.deadMap);
 		Play.Frames(10);
 		Assert.True(Play.gc.player.body.velocity.x > 0);
 	}
