@@ -123,8 +123,9 @@ public static class GameScene {
 		lib.playerFab = PlayerFab();
 		lib.batAFab = Fab("BatA", MONSTER, 12, 12, 0, false);
 		lib.batBFab = Fab("BatB", MONSTER, 12, 12, 0, false);
-		lib.shooterAFab = Fab("ShooterA", MONSTER, 12, 16, 0, false);
-		lib.shooterBFab = Fab("ShooterB", MONSTER, 12, 16, 0, false);
+		// Shooters, like bats, stay clear of the floor line that a runner of the other world touches.
+		lib.shooterAFab = Fab("ShooterA", MONSTER, 12, 12, 0, false);
+		lib.shooterBFab = Fab("ShooterB", MONSTER, 12, 12, 0, false);
 		lib.checkpointFab = Fab("Checkpoint", DETECTOR, 16, 32, 8, true);
 		lib.spikeAFab = Fab("SpikeA", DETECTOR, 16, 8, -4, true);
 		lib.spikeBFab = Fab("SpikeB", DETECTOR, 16, 8, 4, true);
@@ -141,8 +142,8 @@ public static class GameScene {
 		lib.endCannonFab = Fab("EndCannon", DETECTOR, 0, 0, 0, true);
 		Circle(lib.endCannonFab, 16, 0, 0, true);
 		lib.endCannonAnimFab = EndCannonAnimFab();
-		lib.pipesA = Pipes("PipeA");
-		lib.pipesB = Pipes("PipeB");
+		lib.pipesA = Pipes("PipeA", 5);
+		lib.pipesB = Pipes("PipeB", -5);
 
 		lib.popUpPause = PopUpFab("popUpPause", "closeButton", "quitButton", "restartButton");
 		lib.popUpRevive = PopUpFab("popUpRevive", "closeButton", "checkpointSelectButton");
@@ -178,27 +179,29 @@ public static class GameScene {
 
 	/// <summary>
 	/// The runner: its pivot at its feet, a body box above two wheels, a rigid body and the stop
-	/// arrows.
+	/// arrows. The wheels sit close, so the hip probes two wheel radii outside them fit in a one
+	/// tile pit.
 	/// </summary>
 	static GameObject PlayerFab() {
 		GameObject go = Fab("Player", PLAYER_A, 12, 20, 10, false);
 		PlayerStats stats = go.AddComponent<PlayerStats>();
 		stats.bodyBox = go.GetComponent<BoxCollider2D>();
-		stats.leftWheel = Circle(go, 3, -3, 3, false);
-		stats.rightWheel = Circle(go, 3, 3, 3, false);
+		stats.leftWheel = Circle(go, 3, -1, 3, false);
+		stats.rightWheel = Circle(go, 3, 1, 3, false);
 		stats.rigidBody = go.AddComponent<Rigidbody2D>();
 		stats.rigidBody.constraints = RigidbodyConstraints2D.FreezeRotation;
 		stats.arrows = Engine.NewPrefab("arrows", go.transform).AddComponent<SpriteRenderer>();
 		return go;
 	}
 
-	// Pipe pieces fill two by two tiles; the entrances, 7 and 8, pull the runner in with a sensor.
-	static List<GameObject> Pipes(string name) {
+	// Pipe pieces fill two by two tiles; the entrances, 7 and 8, pull the runner in with a sensor
+	// that reaches past the piece's sides and stays on its own world's side of the floor line.
+	static List<GameObject> Pipes(string name, float sensorY) {
 		List<GameObject> pipes = new List<GameObject>();
 		for (int i = 1; i <= 10; i++) {
 			GameObject go = Fab(name + i, TILE_C, 32, 32, 0, false);
 			if (i == 7 || i == 8) {
-				Circle(go, 20, 0, 0, true);
+				Circle(go, 20, 0, sensorY, true);
 			}
 			pipes.Add(go);
 		}

@@ -10,6 +10,8 @@ public class LevelTests {
 		Assert.Equal(new[] { "meadow", "works", "pipes", "finale" }, Map.chunkList.Select(c => c.name));
 		// "works+5" adds 5 to the chunk after it.
 		Assert.Equal(new[] { 10, 10, 15, 10 }, Map.chunkList.Select(c => c.checkpointCost));
+		// The gems before each checkpoint pay for it.
+		Assert.Equal(new[] { 12, 16, 10, 0 }, Map.chunkList.Select(c => c.gemsTotal));
 		Assert.Equal(new[] { 0, 48, 96, 144 }, Map.chunkList.Select(c => c.x));
 		Assert.NotNull(Play.player);
 		Assert.Equal(Map.chunkList[0], Player.checkpointChunk);

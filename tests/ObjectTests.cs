@@ -34,22 +34,23 @@ public class ObjectTests {
 	[Fact]
 	public void ALockedCheckpointIsUnlockedForItsCostAndANewGameStartsThere() {
 		Play.Start();
-		GameController.gems = 12;
-		// The second chunk's checkpoint is at x = 50.
-		Play.Place(47, -1);
+		// The gem runs of works pay for the checkpoint of pipes, at x = 98.
+		Play.Place(52, -1);
+		Assert.True(Play.Until(() => GameController.gems == 16, 300));
+		Play.Place(95, -1);
 		Assert.True(Play.Until(() => PopUp.activePopUp != null, 100));
 		Assert.Equal(PopUp.ID.CHECKPOINT_UNLOCK, PopUp.activePopUp.id);
 		Assert.Equal(GameController.State.CHECKPOINT_PROMPT, Play.gc.state);
 		Assert.True(Engine.Click(PopUp.activePopUp.unlockButton));
-		Assert.Equal(2, GameController.gems);
-		Assert.Equal(1, PlayerPrefs.GetInt("checkpoint:works"));
-		Assert.Equal("works", PlayerPrefs.GetString("checkpoint"));
+		Assert.Equal(1, GameController.gems);
+		Assert.Equal(1, PlayerPrefs.GetInt("checkpoint:pipes"));
+		Assert.Equal("pipes", PlayerPrefs.GetString("checkpoint"));
 		Assert.Null(PopUp.activePopUp);
 		Assert.Equal(GameController.State.IDLE, Play.gc.state);
 
 		Play.Start(keepPrefs: Play.prefs);
-		Assert.Equal("works", Player.checkpointChunk.name);
-		Assert.Equal(new Pos(50, -1), Play.Tile);
+		Assert.Equal("pipes", Player.checkpointChunk.name);
+		Assert.Equal(new Pos(98, -1), Play.Tile);
 	}
 
 	[Fact]
@@ -116,6 +117,27 @@ public class ObjectTests {
 		Assert.InRange(p.transform.localPosition.x, exit.transform.localPosition.x + 32 - p.stats.pipeSpeed, exit.transform.localPosition.x + 32);
 		Assert.Equal(Tile.Dir.RIGHT, p.facing);
 		Assert.True(Play.Until(() => p.stats.onFloor > 0, 30));
+		// World B's spring at x = 136 is below the floor line.
+		Assert.True(Play.Until(() => Play.Tile.x > 138, 150));
+	}
+
+	[Fact]
+	public void ARunnerOfWorldBPassesUnderThePipeAndTheShooterOfWorldA() {
+		Play.Start();
+		Player p = Play.player;
+		Play.Place(114, -1);
+		Play.Frames(2);
+		Play.Press(KeyCode.DownArrow);
+		Assert.True(Play.Until(() => Play.Tile.x > 122, 150));
+		Assert.Equal(Tile.World.B, p.world);
+		Assert.Equal(Player.State.IDLE, p.state);
+
+		Play.Start();
+		Play.Place(156, -1);
+		Play.Frames(2);
+		Play.Press(KeyCode.DownArrow);
+		Assert.True(Play.Until(() => Play.Tile.x > 165, 200));
+		Assert.True(Play.Find<Shooter>("ShooterA").Alive());
 	}
 
 	[Fact]

@@ -28,7 +28,10 @@ public class PlayerTests {
 		float x = p.transform.localPosition.x;
 		Play.Frames(10);
 		Assert.Equal(x, p.transform.localPosition.x);
+		// In the middle of the pit too, a turn key leaves the runner alive.
+		p.transform.localPosition = new Vector3(Tile.ScreenVec(new Pos(93, -1)).x, p.transform.localPosition.y);
 		Play.Hold(KeyCode.LeftArrow, 2);
+		Assert.True(p.active);
 		Assert.False(p.stats.turnStop);
 		Assert.Equal(Tile.Dir.LEFT, p.facing);
 

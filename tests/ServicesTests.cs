@@ -129,7 +129,7 @@ public class ServicesTests {
 	[Fact]
 	public void AnAchievementIsReportedOnceUnderItsGoogleIdOnAndroid() {
 		Play.Start(platform: RuntimePlatform.Android);
-		Assert.True(Map.totalGems < 25);
+		Assert.True(Map.totalGems > 30 && Map.totalGems < 40);
 		GameController.gems = 25;
 		GameController.gems = 30;
 		Assert.Equal(new[] { "GOOGLE_ACHIEVEMENT_ID_GEMS_25" }, GameServices.reportedAchievements);
