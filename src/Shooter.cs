@@ -14,6 +14,9 @@ public class Shooter : Bat {
 		anim.scenes = Lib.inst.shooterScenes;
 		anim.SetScene("idle" + world + DIR_TO_STRING[facing], false);
 		shootCount = SHOOT_DELAY;
+		// World B's floor line is painted one tile above world A's, so its runner hangs one tile
+		// higher than the cell the shooter stands in: its bullets fly that much higher.
+		rayOffset = new Vector3(0, world == World.B ? Map.SCALE : 0);
 	}
 
 	public override void Main() {

@@ -35,6 +35,17 @@ public class HazardTests {
 		Assert.Equal(Tile.Dir.LEFT, shooter.facing);
 		// Killed by a bullet long before reaching the shooter.
 		Assert.True(shooter.transform.position.x - p.transform.position.x > 48);
+
+		// World B's shooter, one tile below the floor line, hits a world-B runner the same way.
+		Play.Start();
+		p = Play.player;
+		Play.Place(150, -1);
+		Play.Frames(2);
+		Play.Press(KeyCode.DownArrow);
+		shooter = Play.Find<Shooter>("ShooterB");
+		Assert.True(Play.Until(() => !p.active, 200));
+		Assert.Equal(Tile.World.B, p.world);
+		Assert.True(shooter.transform.position.x - p.transform.position.x > 48);
 	}
 
 	[Fact]

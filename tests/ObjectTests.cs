@@ -117,7 +117,7 @@ public class ObjectTests {
 		Assert.InRange(p.transform.localPosition.x, exit.transform.localPosition.x + 32 - p.stats.pipeSpeed, exit.transform.localPosition.x + 32);
 		Assert.Equal(Tile.Dir.RIGHT, p.facing);
 		Assert.True(Play.Until(() => p.stats.onFloor > 0, 30));
-		// World B's spring at x = 136 is below the floor line.
+		// World B's spring at x = 139 is below the floor line.
 		Assert.True(Play.Until(() => Play.Tile.x > 138, 150));
 	}
 
@@ -134,6 +134,8 @@ public class ObjectTests {
 
 		Play.Start();
 		Play.Place(156, -1);
+		// World B's shooter at x = 170 would shoot it first.
+		Play.Find<Shooter>("ShooterB").Death();
 		Play.Frames(2);
 		Play.Press(KeyCode.DownArrow);
 		Assert.True(Play.Until(() => Play.Tile.x > 165, 200));
