@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class AdsManager : MonoBehaviour {
 	public enum AdsMode {
@@ -120,7 +121,7 @@ public class AdsManager : MonoBehaviour {
 					} else if (n.Name == "display") {
 						displayMode = n.InnerText == "onRestart" ? AdsDisplayMode.OnRestart : AdsDisplayMode.OnEndScreen;
 						if (n.Attributes.GetNamedItem("delay") != null) {
-							delayBeforeDisplayingAd = float.Parse(n.Attributes.GetNamedItem("delay").Value);
+							delayBeforeDisplayingAd = float.Parse(n.Attributes.GetNamedItem("delay").Value, CultureInfo.InvariantCulture);
 						}
 					} else if (n.Name == "enabled") {
 						active = n.InnerText == "true";

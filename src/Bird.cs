@@ -6,8 +6,7 @@ public class Bird : Actor {
 	public AnimMove animMove;
 	public const float DIST = 40f;
 	public Bird(string id, Pos p, Chunk chunk) : base (id, p, chunk) {
-		// The id decides the world, and BirdB switches to B after this line ran, so a B bird keeps
-		// the layer key built from its earlier world.
+		// The id has already set the world (Tile.SetWorldById), so a B bird gets the "backB" key.
 		layerKey = "back" + world;		
 		switch (this.id) {
 			case "BirdA" : 
@@ -48,6 +47,7 @@ public class Bird : Actor {
 					// trigger.
 					if (gc.frameCount - map.birdSfxTriggerCount > 40 + Rng.GetInt (30)) {
 						SoundManager.QueueSound ("flap");
+						map.birdSfxTriggerCount = gc.frameCount;
 					}
 				}
 			}		

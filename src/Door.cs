@@ -97,7 +97,7 @@ public class Door : Actor {
       if (anim.name == "opening"+world) {
         // Reversing mid-animation starts the opposite scene at the mirrored frame, e.g. frame 3 of
         // 10 resumes at 7, so the door does not jump.
-        float inv = Lib.inst.doorAOpening.Count-anim.frame;
+        float inv = anim.scene.frames.Length-anim.frame;
         anim.SetScene("closing"+world);
         anim.SetFrame(inv);
       } else {
@@ -113,7 +113,7 @@ public class Door : Actor {
       break;
       case State.CLOSING:
       if (anim.name == "closing"+world) {
-        float inv = Lib.inst.doorAClosing.Count-anim.frame;
+        float inv = anim.scene.frames.Length-anim.frame;
         anim.SetScene("opening"+world);
         anim.SetFrame(inv);
       } else {

@@ -603,6 +603,7 @@ public class Player : Actor {
 				}
 			}
 
+			minCastLeftRightDist = Mathf.Min(minCastLeftRightDist, castFootRight.distance);
 			addPufferFx = castFootRight.collider;
 		}
 

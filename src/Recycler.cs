@@ -49,9 +49,9 @@ public class Recycler : MonoBehaviour {
 		if (trans == null) {
 			trans = item.transform;
 		}
-		// Each type keeps at most poolSize (100) parked objects; the 101st returned one is
-		// destroyed instead.
-		if (pool [type].Count < poolSize) {
+		// Each type keeps at most poolSize (100) parked objects; the 101st returned one, or one
+		// not to be recycled, is destroyed instead.
+		if (recycle && pool [type].Count < poolSize) {
 			pool [type].Push (item);
 			// Parking under poolAnchor and deactivating keeps pooled objects out of the scene
 			// until Get reactivates them.

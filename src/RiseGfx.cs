@@ -27,7 +27,7 @@ public class RiseGfx : Gfx
         name = r.name;
 
         startV = holder.localPosition;
-        holder.localPosition = startV + new Vector3( 0, vyend );
+        holder.localPosition = startV + new Vector3( 0, up ? vyend : -vyend );
         float dir = up? 1 : -1;
 
         var c = renderer.color;

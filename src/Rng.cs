@@ -167,7 +167,7 @@ public class Rng
 		{
 			indices.AddRange(Enumerable.Range(0, list.Count).ToList());
 			// prevent repeats..
-			if(noRepeats) indices.RemoveAt(index); // remove last index to prevent repeat
+			if(noRepeats && list.Count > 1) indices.RemoveAt(index); // remove last index to prevent repeat
 		} 
 
 		return list[index];

@@ -17,7 +17,7 @@ public class ScoreGfx : Gfx
     public float alpha;
     public Vector3 offset;
     public Transform holder;
-    private Color _color;
+    private Color _color = Color.white;
 
     public const float FADE_STEP = 0.2f;
 

@@ -22,7 +22,7 @@ public class Snapshot {
 		}
 		cam.clearFlags = CameraClearFlags.Color;
 
-		Texture2D result = Snapshot.GetCameraTexture(cam, pixelsToUnits, true);
+		Texture2D result = Snapshot.GetCameraTexture(cam, pixelsToUnits, transparency);
 		Object.DestroyImmediate(cam.gameObject);
 		return result;
 	}
@@ -57,7 +57,7 @@ public class Snapshot {
 	}
 
 	public static Sprite GetSprite(Vector3 camPos, Rect size, Rect section, Vector2 pivot, float pixelsToUnits, int cullingMask=0, bool transparency=true) {
-		var tex = Snapshot.GetTexture(camPos, size, pixelsToUnits, cullingMask, true);
+		var tex = Snapshot.GetTexture(camPos, size, pixelsToUnits, cullingMask, transparency);
 		Sprite spr = Sprite.Create(tex, section, pivot, pixelsToUnits);
 		return spr;
 	}
@@ -89,7 +89,7 @@ public class Snapshot {
 
 					foreach (Transform child in tile.transform) {
 						child.gameObject.layer = cullingMask;
-						child.gameObject.GetComponent<SpriteRenderer>().sortingOrder = order;
+						child.gameObject.GetComponent<SpriteRenderer>().sortingOrder = order++;
 					}
 				}
 

@@ -335,7 +335,7 @@ public class SoundManager : MonoBehaviour {
 				}
 			
 				// A negative speed makes the coroutine count the volume down toward the target.
-				if (volume > target) {
+				if (volume > target*masterVolume) {
 					speed *= -1;
 															
 					if (target == 0 ) {
@@ -359,6 +359,8 @@ public class SoundManager : MonoBehaviour {
 				if (target == 0) { return; }
 				
 				PlayLoop(name, 0, 1, looping, startPosition);
+				// With no free channel PlayLoop dropped the request, so there is nothing to fade.
+				if (!playing.ContainsKey(name)) { return; }
 			}	
 			// The stored volume is the unscaled target, later used to restore the level after
 			// unmuting.
@@ -419,6 +421,9 @@ public class SoundManager : MonoBehaviour {
 
 	public static void PlayLoop(string name, float volume = 1, float pitch = 1, bool looping = true, float startPosition = 0) {
 		if (clipLookup.ContainsKey(name)) {
+			// A loop already playing under this name, or still fading out, gives its channel back
+			// first, so a finishing fade cannot stop the new one.
+			StopLoop(name);
 
 			// With all 15 loop channels taken, the request is dropped and only logged.
 			if (freeChannels.Count == 0) {
@@ -445,8 +450,6 @@ public class SoundManager : MonoBehaviour {
 			} else if (!muteSfx) {	
 				p.source.Play();
 			}			
-			// A second loop with a name already playing takes a new channel and replaces the
-			// entry, and the earlier channel is no longer tracked.
 			playing[name] = p;		
 
 		}

@@ -140,9 +140,10 @@ public class Space : Tile
 
 		// Destroy
 		Vector2 size = new Vector2(8, 8);
-		// Sweeps an 8-unit half-size box around the centre, a 16x16 cell, for monsters.
+		// Sweeps an 8-unit half-size box around the centre, a 16x16 cell, for monsters; only
+		// turning on kills them.
 		Collider2D[] cols = Physics2D.OverlapAreaAll((Vector2)transform.position - size, (Vector2)transform.position + size, Lib.inst.allMonsterMask);
-		for (int i = 0; i < cols.Length; i++)
+		if (state) for (int i = 0; i < cols.Length; i++)
 		{
 			if (map.colliderTileLookup.ContainsKey(cols[i]))
 			{

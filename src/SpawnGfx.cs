@@ -24,7 +24,7 @@ public class SpawnGfx : Gfx
         killMethod = Gfx.KillMethod.NONE;
 
         count = 4;
-        startMaterial = r.material;
+        startMaterial = r.sharedMaterial;
         startV = holder.localPosition;
         renderer.material = Lib.inst.flashMaterial;
         hop = 0;

@@ -370,6 +370,7 @@ public class SpriteText : MonoBehaviour {
                 {
                     obj = new GameObject("char-" + ch + "" + i);
                     sprite = obj.AddComponent<SpriteRenderer>();
+                    sprite.enabled = visible;
                 }
                 obj.transform.SetParent(this.transform);
                 obj.transform.localScale = defaultScale;
@@ -466,7 +467,7 @@ public class SpriteText : MonoBehaviour {
 
 					//add to list of lines
 					lines.Add(currentLine);
-					textLines.Add(currentLineText);
+					textLines.Add(currentLineText.Substring(0, lastWordStart));
 					lineWidths.Add(maxPosLastSpace);
                     lineHeights.Add(currentLineHeight);
 					lineHeightsTotal += currentLineHeight;

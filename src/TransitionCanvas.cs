@@ -80,7 +80,7 @@ public class TransitionCanvas : MonoBehaviour
 
 	/// <summary>
 	/// prefab must carry a TransitionCanvas. DontDestroyOnLoad keeps the cover alive through the
-	/// scene it loads. A request made while one is already queued replaces next.
+	/// scene it loads. A request made while one is already queued replaces next, which is destroyed.
 	/// </summary>
 	static private TransitionCanvas CreateTransition(ChangeOver changeOver, Mode mode)
 	{
@@ -96,6 +96,7 @@ public class TransitionCanvas : MonoBehaviour
 		// add to queue, or boot!..
 		if(current != null)
 		{	
+			if(next != null) Destroy(next.gameObject);
 			next = t;
 		}
 		else

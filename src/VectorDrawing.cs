@@ -42,7 +42,8 @@ public class VectorLayer : MonoBehaviour {
 	/// before any GL drawing.
 	/// </summary>
 	void OnPostRender() {
-		if (disabled || gameObject == null || jobs == null) return;
+		if (gameObject == null || jobs == null) return;
+		if (disabled) { jobs.Clear(); return; }
 		GL.PushMatrix();
 		mat.SetPass(0);
 		GL.LoadProjectionMatrix(Camera.main.projectionMatrix);

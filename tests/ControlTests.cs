@@ -86,4 +86,33 @@ public class ControlTests {
 		Assert.Contains(plays, s => s.clip == "gem1" && s.volume == 0.6f * SoundManager.masterVolume);
 		Assert.Contains(plays, s => s.clip == "gem3");
 	}
+
+	[Fact]
+	public void LoopsFadeStepByStepAndKeepTheirChannels() {
+		Play.Start();
+		SoundManager.PlayLoop("gem1");
+		AudioSource first = SoundManager.playing["gem1"].source;
+		// A fade down to a lower level steps there from the full volume.
+		SoundManager.FadeLoop("gem1", 0.5f, 0.05f);
+		Assert.Equal(0.45f, first.volume, 3);
+		Assert.True(Play.Until(() => !SoundManager.fadingSounds.ContainsKey("gem1"), 30));
+		Assert.Equal(0.5f * SoundManager.masterVolume, first.volume, 3);
+
+		// Played again while it fades out, the loop keeps playing after that fade would end.
+		SoundManager.FadeLoop("gem1", 0, 0.05f);
+		Play.Frames(1);
+		SoundManager.PlayLoop("gem1");
+		Play.Frames(20);
+		Assert.True(SoundManager.playing.ContainsKey("gem1"));
+		Assert.True(SoundManager.playing["gem1"].source.isPlaying);
+
+		// With every loop channel taken, a fade-in is dropped.
+		foreach (string name in SoundManager.clipLookup.Keys.Where(n => !SoundManager.playing.ContainsKey(n)).Take(SoundManager.freeChannels.Count).ToList()) {
+			SoundManager.PlayLoop(name);
+		}
+		Assert.Empty(SoundManager.freeChannels);
+		string left = SoundManager.clipLookup.Keys.First(n => !SoundManager.playing.ContainsKey(n));
+		SoundManager.FadeLoop(left, 1);
+		Assert.False(SoundManager.playing.ContainsKey(left));
+	}
 }

@@ -91,6 +91,15 @@ public class ObjectTests {
 		Assert.Equal(0f, door.barrier.size.y);
 		// The runner passes the open door.
 		Assert.True(Play.Until(() => Play.Tile.x > 69, 200));
+
+		// Turning the group off spares a monster inside a block; turning it on kills it.
+		Bat bat = Play.gc.map.allTiles.OfType<Bat>().First(b => b.active);
+		bat.transform.position = space.transform.position;
+		space.spaceGroup.Toggle();
+		Assert.False(space.activated);
+		Assert.True(bat.gameObject.activeSelf);
+		space.spaceGroup.Toggle();
+		Assert.False(bat.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -103,6 +112,14 @@ public class ObjectTests {
 		Assert.True(Play.Until(() => { top = Mathf.Max(top, p.body.velocity.y); return Play.Tile.x > 113 && p.stats.onFloor > 0; }, 200));
 		Assert.Equal(p.stats.jumpSpeed * p.stats.springRatio, top);
 		Assert.Contains(Engine.SoundLog, s => s.clip == "spring");
+
+		// Falling past its near edge, where only the leading foot is over it, the swap is refused
+		// just above it.
+		Spring spring = Play.Find<Spring>("SpringA");
+		p.transform.localPosition = new Vector3(spring.collider.bounds.min.x - 21.5f, spring.collider.bounds.max.y + 85);
+		p.body.velocity = Vector2.zero;
+		Assert.True(Play.Until(() => !p.stats.canSwap, 12));
+		Assert.Null(p.castFootLeft.collider);
 	}
 
 	[Fact]

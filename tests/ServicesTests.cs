@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -124,6 +125,17 @@ public class ServicesTests {
 		}
 		Assert.Equal(new[] { 1, 2, 2, 3 }, shown);
 		Assert.Equal(3, GameServices.loadedAdIds.Count);
+
+		// The delay before an ad reads the same where the locale writes a decimal comma.
+		CultureInfo locale = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			AdsManager delayed = Ads("<config><display delay='0.5'>onRestart</display><start>0</start><frequency>1</frequency></config>");
+			int before = Game(delayed);
+			Assert.True(Play.Until(() => GameServices.adsShown > before, 20));
+		} finally {
+			CultureInfo.CurrentCulture = locale;
+		}
 	}
 
 	[Fact]

@@ -65,6 +65,12 @@ public class UiTests {
 		Assert.Equal(new Vector3(4, -4, -0.01f), At(t, 1, 3));
 		Assert.Equal(new Vector3(-12, -12, -0.01f), At(t, 2, 1));
 		Assert.Equal(9, t.GetComponentsInChildren<SpriteRenderer>().Count(r => r.enabled));
+		Assert.Equal(new[] { "abc ", "defg ", "hi" }, t.textLines);
+
+		// Hidden text stays hidden when it grows past the glyphs made so far.
+		t.SetVisible(false);
+		t.SetText("Abc defg hijk");
+		Assert.Equal(0, t.GetComponentsInChildren<SpriteRenderer>().Count(r => r.enabled));
 	}
 
 	[Fact]

@@ -10,6 +10,7 @@ namespace UnityEngine {
 		public string sortingLayerName { get { return layerName; } set { layerName = value; } }
 		public int sortingOrder { get { return order; } set { order = value; } }
 		public Material material { get { return mat; } set { mat = value; } }
+		public Material sharedMaterial { get { return mat; } set { mat = value; } }
 
 		public virtual Bounds bounds { get { return new Bounds(go.tr.position, Vector3.zero); } }
 	}
