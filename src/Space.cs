@@ -138,12 +138,12 @@ public class Space : Tile
 		collider.enabled = state;
 		activated = state;
 
-		// Destroy
+		// Destroy: only turning on kills the monsters in the block.
+		if (!state) return;
 		Vector2 size = new Vector2(8, 8);
-		// Sweeps an 8-unit half-size box around the centre, a 16x16 cell, for monsters; only
-		// turning on kills them.
+		// Sweeps an 8-unit half-size box around the centre, a 16x16 cell, for monsters.
 		Collider2D[] cols = Physics2D.OverlapAreaAll((Vector2)transform.position - size, (Vector2)transform.position + size, Lib.inst.allMonsterMask);
-		if (state) for (int i = 0; i < cols.Length; i++)
+		for (int i = 0; i < cols.Length; i++)
 		{
 			if (map.colliderTileLookup.ContainsKey(cols[i]))
 			{
