@@ -34,7 +34,7 @@ public class Chunk {
   public Tile.Dir dir;
 
   public Chunk (string name, XmlDocument xml) {
-    checkpointCost = 10;
+    checkpointCost = Map.CHECKPOINT_COST;
     layers = new Dictionary<string, Dictionary<Pos,string>>();
     layers["floor"] = new Dictionary<Pos,string>();
     layers["backA"] = new Dictionary<Pos,string>();
@@ -160,14 +160,14 @@ public class Chunk {
     int y = 0;
     string[] split = layerXml.Split(new string[]{","},StringSplitOptions.None);
     for (int i=0; i<split.Length; i++) {
-      string[] dupei = split[i].Split(new string[]{":"},StringSplitOptions.None);
+      string[] nameAndCount = split[i].Split(new string[]{":"},StringSplitOptions.None);
       int dupeCount = 0;
-      if (dupei.Length > 1) {
-        dupeCount = Int32.Parse(dupei[1]);
+      if (nameAndCount.Length > 1) {
+        dupeCount = Int32.Parse(nameAndCount[1]);
       } else {
         dupeCount = 1;
       }
-      string name = dupei[0];
+      string name = nameAndCount[0];
       if (name == "-") {
         // Both skip branches advance by dupeCount with wrapping; the "tile" key loops one cell at
         // a time to the same result.
@@ -474,8 +474,7 @@ public class Chunk {
     } else {
       layers[t.layerKey][t.chunkPos] = update;
     }
-    string layer = name+t.layerKey+t.chunkPos;
-    PlayerPrefs.SetString(layer, update);
+    PlayerPrefs.SetString(name+t.layerKey+t.chunkPos, update);
   }
 
   public void SetDead (Pos p) {

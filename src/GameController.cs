@@ -108,7 +108,6 @@ public class GameController : MonoBehaviour
 		Map.gc = target;
 		Chunk.gc = target;
 		PopUp.gc = target;
-		Gfx.gc = target;
 		Anim.gc = target;
 		GameUI.gc = target;
 	}
@@ -350,25 +349,25 @@ public class GameController : MonoBehaviour
 			Vector3 cPos = camControl.cam.transform.position;
 			// Example: a camera at x = 950 shifts everything by -800 to x = 150. Each axis shifts
 			// by at most one 800 step per physics tick.
-			if (cPos.x > 800f || cPos.x < -800f || cPos.y > 800f || cPos.y < -800f)
+			if (cPos.x > Map.PROTECT_PHYS_DIST || cPos.x < -Map.PROTECT_PHYS_DIST || cPos.y > Map.PROTECT_PHYS_DIST || cPos.y < -Map.PROTECT_PHYS_DIST)
 			{
 				Vector3 offset = new Vector3(); 
 
-				if (cPos.x > 800f)
+				if (cPos.x > Map.PROTECT_PHYS_DIST)
 				{
-					offset.x = -800f;
+					offset.x = -Map.PROTECT_PHYS_DIST;
 				}
-				if (cPos.x < -800f)
+				if (cPos.x < -Map.PROTECT_PHYS_DIST)
 				{
-					offset.x = 800f;
+					offset.x = Map.PROTECT_PHYS_DIST;
 				}
-				if (cPos.y > 800f)
+				if (cPos.y > Map.PROTECT_PHYS_DIST)
 				{
-					offset.y = -800f;
+					offset.y = -Map.PROTECT_PHYS_DIST;
 				}
-				if (cPos.y < -800f)
+				if (cPos.y < -Map.PROTECT_PHYS_DIST)
 				{
-					offset.y = 800f;
+					offset.y = Map.PROTECT_PHYS_DIST;
 				}
 
 				// The anchor's children, the player's move endpoints, the camera and its targets
@@ -466,9 +465,7 @@ public class GameController : MonoBehaviour
 		SoundManager.PlayQueue();
 
 		// Debug Text
-		string s = string.Empty;
-		s += "fps:" + FPS.value + ", w:" + Screen.width + " h:" + Screen.height + ", tiles:" + (CameraControl.SIZE * 0.0625f);
-		debugInfo.text = s;
+		debugInfo.text = "fps:" + FPS.value + ", w:" + Screen.width + " h:" + Screen.height + ", tiles:" + (CameraControl.SIZE * Map.INV_SCALE);
 	}
 
 	/** Update gfx based on camera */
@@ -800,7 +797,7 @@ public class GameController : MonoBehaviour
 				// Check for different achievements
 				if (_totalGems.n == Map.totalGems) Achievements.Unlock(Achievements.ID.ALL_GEMS);
 				else if (_totalGems.n >= 50) Achievements.Unlock(Achievements.ID.GEMS_50);
-				else if (_totalGems.n >= DEATH_PAUSE_DELAY) Achievements.Unlock(Achievements.ID.GEMS_25);
+				else if (_totalGems.n >= 25) Achievements.Unlock(Achievements.ID.GEMS_25);
 			}
 
 			// Set current number of collect gems
@@ -873,7 +870,7 @@ public class GameController : MonoBehaviour
 				// Buckets total gems by fives: 12 gives index 2 and "Total Gems: 10-14"; values
 				// under 5 report "1-4".
 				int group = 5;
-				int index = (int)(_totalGems.n / group);
+				int index = _totalGems.n / group;
 				int start = index < 1 ? 1 : index * group;
 				int end = (index + 1) * group - 1;
 				id = "Total Gems: " + start + "-" + end;

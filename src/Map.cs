@@ -67,7 +67,7 @@ public class Map {
 	public static int SCREEN_STRIPS = 0;
 	public static int CHECKPOINT_BUFFER = 0;
 	public const int PROTECT_PHYS_TILES = 50;
-	public const float PROTECT_PHYS_DIST = 50f * 16f;
+	public const float PROTECT_PHYS_DIST = PROTECT_PHYS_TILES * SCALE;
 	public const int NO_FLOOR = int.MinValue;
 	public const int LOOK_TILES = 32;
 	public const int CHECKPOINT_COST = 10;
@@ -164,10 +164,10 @@ public class Map {
 			}
 
 			// chunk list
-			WWW www2 = new WWW(dataUrl + "chunk-list.txt");
-			while(!www2.isDone) { }
-			if(www2.error == null) {
-				string[] levelNames = www2.text.Split('\n');
+			WWW chunkListWww = new WWW(dataUrl + "chunk-list.txt");
+			while(!chunkListWww.isDone) { }
+			if(chunkListWww.error == null) {
+				string[] levelNames = chunkListWww.text.Split('\n');
 				for(int i = 0; i < levelNames.Length; i++) {
 					string chunkName = levelNames[i].Trim();
 					// A line "name+N" gives the cost N for the next listed chunk, not this one,
@@ -551,8 +551,7 @@ public class Map {
 
 	public Anim TempAnim(Vector3 v, string name, Dictionary<string, AnimScene> scenes, string sceneSet = "idle", int delayScene = 0, float zPos = 0f, string layer = "tile") {
 		SpriteRenderer renderer = Recycler.Get(v, Lib.inst.blank, layer, name);
-		Anim fx = AddAnim(renderer, scenes, sceneSet, true, delayScene, false);
-		return fx;
+		return AddAnim(renderer, scenes, sceneSet, true, delayScene, false);
 	}
 
 	public Vector3 ScreenVec(Vector3 v) {
@@ -596,8 +595,7 @@ public class Map {
 	}
 
 	public Tile.Dir CollisionSide(Collision2D c) {
-		Tile.Dir side = Tile.Dir.NONE;
-		return side;
+		return Tile.Dir.NONE;
 	}
 
 }
