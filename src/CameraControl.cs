@@ -67,7 +67,7 @@ public class CameraControl {
 		int n = size.x > 0 ? Mathf.CeilToInt(WIDTH / size.x) + 1 : 1;
 
 		for(int i = 0; i < n; i++) {
-			GameObject copy = (GameObject)Object.Instantiate(image.gameObject);
+			GameObject copy = Object.Instantiate(image.gameObject);
 			copy.name = image.name + i;
 			copy.transform.SetParent(anchor.transform, false);
 			copy.transform.localPosition = new Vector3(-HALF_WIDTH + size.x * (i + 0.5f), y);

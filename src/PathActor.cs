@@ -52,13 +52,13 @@ public class PathActor : Actor
       pp = nodes[n];
       // The route loops, so the node before the first is the last node and the node after the last
       // is the first.
-      Pos pp2 = nodes[n - 1 < 0 ? nodes.Length - 1 : n - 1];
+      Pos prev = nodes[n - 1 < 0 ? nodes.Length - 1 : n - 1];
       Pos np = nodes[n + 1 >= nodes.Length ? 0 : n + 1];
 
       // Each tile gets at most one marker, even when the route passes over it twice.
       if (!posLookup.ContainsKey(pp))
       {
-        renderers.Add(GetPathSprite(pp2, pp, np, corner, line, end));
+        renderers.Add(GetPathSprite(prev, pp, np, corner, line, end));
         posLookup[pp] = true;
       }
 
@@ -72,7 +72,7 @@ public class PathActor : Actor
           if (!posLookup.ContainsKey(pp))
           {
             sr = Recycler.Get(pp.ToVector3() + sv, line, "checkpointSign", "path");
-            if (pp2.y != pp.y)
+            if (prev.y != pp.y)
             {
               sr.transform.localRotation = Lib.rotRight.localRotation;
             }

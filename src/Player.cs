@@ -91,7 +91,7 @@ public class Player : Actor {
 		stats = gameObject.GetComponent<PlayerStats>();
 		stats.player = this;
 
-		bumpEffectorDist = (stats.bodyBox.size.x + 16f) / 2f;
+		bumpEffectorDist = (stats.bodyBox.size.x + Map.SCALE) / 2f;
 
 		// load animation
 		dir = dir == Tile.Dir.NONE ? Tile.Dir.RIGHT : dir;
@@ -386,8 +386,8 @@ public class Player : Actor {
 
 			if(swapState == SwapState.DOWN || swapState == SwapState.UP || swapState == SwapState.CROSS){
 				// backup plan to prevent hit detection failures
-				var swapTopLeft = swapState == SwapState.UP ? swapTo : world;
-				cast = Physics2D.OverlapAreaAll((Vector2)transform.position + topLeft[swapTopLeft], (Vector2)transform.position + bottomRight[swapTopLeft]);
+				var boxWorld = swapState == SwapState.UP ? swapTo : world;
+				cast = Physics2D.OverlapAreaAll((Vector2)transform.position + topLeft[boxWorld], (Vector2)transform.position + bottomRight[boxWorld]);
 				for(int i = 0; i < cast.Length; i++){
 					if(Tile.map.colliderTileLookup.ContainsKey(cast[i])){
 						toucherTile = Tile.map.colliderTileLookup[cast[i]];
@@ -515,7 +515,7 @@ public class Player : Actor {
 			});
 
 			// cleanup
-			platformEffectorsAreAPain.RemoveAll(t => {bool b = true, e = t.collider.enabled; return e == b;});
+			platformEffectorsAreAPain.RemoveAll(t => t.collider.enabled);
 		}
 	}
 
@@ -546,8 +546,8 @@ public class Player : Actor {
 		stats.canSwap = true;
 
 		body.velocity = vel;
-		string state = stomp ? "stomp" : "jumpUp";
-		anim.SetScene(state + world + Tile.DIR_TO_STRING[facing], false);
+		string scene = stomp ? "stomp" : "jumpUp";
+		anim.SetScene(scene + world + Tile.DIR_TO_STRING[facing], false);
 
 		if (puff) {
 			Tile.map.TempAnim(transform.localPosition, "jumpPuff", Lib.inst.playerFxScenes, "jumpPuff"+ world + Tile.DIR_TO_STRING[facing], 0);
@@ -562,7 +562,7 @@ public class Player : Actor {
 	public void DetectFloor() {
 		float onFloorBefore = stats.onFloor;
 		floorTile = null;
-		Collider2D addPufferFx = null;
+		Collider2D floorCollider = null;
 
 		// cannot be on the floor when moving away from it
 		if ((world == Tile.World.A && body.velocity.y > RAY_TOLERANCE) || (world == Tile.World.B && body.velocity.y < -0.0001f)) {
@@ -592,7 +592,7 @@ public class Player : Actor {
 				}
 			}
 
-			addPufferFx = castFootLeft.collider;
+			floorCollider = castFootLeft.collider;
 		}
 		if (castFootRight.collider != null) {
 			if (castFootRight.distance < RAY_TOLERANCE) {
@@ -604,7 +604,7 @@ public class Player : Actor {
 			}
 
 			minCastLeftRightDist = Mathf.Min(minCastLeftRightDist, castFootRight.distance);
-			addPufferFx = castFootRight.collider;
+			floorCollider = castFootRight.collider;
 		}
 
 		// if onFloor, reset any falling and canSwap states
@@ -619,7 +619,7 @@ public class Player : Actor {
 					anim.SetScene("land" + world + Tile.DIR_TO_STRING[facing], false);
 				}
 
-				if((floorTile != null && (floorTile.prop & Tile.Prop.PUFFS) != 0) || (addPufferFx != null && addPufferFx.gameObject.layer == Tile.tileCIndex)) {
+				if((floorTile != null && (floorTile.prop & Tile.Prop.PUFFS) != 0) || (floorCollider != null && floorCollider.gameObject.layer == Tile.tileCIndex)) {
 					Tile.map.TempAnim(transform.localPosition, "landPuff", Lib.inst.playerFxScenes, "landPuff"+ world + Tile.DIR_TO_STRING[facing], 0);
 					SoundManager.QueueSound("land", 1);
 				}
@@ -634,7 +634,7 @@ public class Player : Actor {
 					anim.SetScene("jumpDown" + world + Tile.DIR_TO_STRING[facing], false);
 				}
 
-				if (stats.canSwap && addPufferFx != null && addPufferFx.gameObject.layer == Tile.tileCIndex && minCastLeftRightDist <= stats.minSwapFailDist) {
+				if (stats.canSwap && floorCollider != null && floorCollider.gameObject.layer == Tile.tileCIndex && minCastLeftRightDist <= stats.minSwapFailDist) {
 					stats.canSwap = false;
 				}
 			}
@@ -977,8 +977,8 @@ public class Player : Actor {
 
 	public void StepPipe() {
 		// cast to find next destination
-		var nullVector = nextPipe.transform.position + Tile.DirOffset(pipeDir, 24f);
-		var cast = Physics2D.OverlapCircleAll(nullVector, BUMP_DETECT_RADIUS, Lib.inst.tileCMask);
+		var castPoint = nextPipe.transform.position + Tile.DirOffset(pipeDir, 24f);
+		var cast = Physics2D.OverlapCircleAll(castPoint, BUMP_DETECT_RADIUS, Lib.inst.tileCMask);
 		
 		lastPipe = nextPipe;
 
@@ -998,10 +998,10 @@ public class Player : Actor {
 
 					// corner clang FX
 					if(nextPipe.isCorner){
-						var a = Tile.map.TempAnim(nextPipe.transform.localPosition, "clang", Lib.inst.pipeScenes, "clang", 0);
+						var clang = Tile.map.TempAnim(nextPipe.transform.localPosition, "clang", Lib.inst.pipeScenes, "clang", 0);
 
 						if(Pipe.CLANG_TRANS.ContainsKey(nextPipe.pipeDir)){
-							a.SetScene("clang", true, string.Empty, Pipe.CLANG_TRANS[nextPipe.pipeDir]);
+							clang.SetScene("clang", true, string.Empty, Pipe.CLANG_TRANS[nextPipe.pipeDir]);
 
 							SoundManager.QueueSound("pipe-corner"+ Rng.GetInt1(3), 1);
 						}
