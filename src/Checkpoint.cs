@@ -35,13 +35,12 @@ public class Checkpoint : StopPole {
 
     if (renderers == null) renderers = new List<SpriteRenderer>();
     renderers.Add(Recycler.Get(Vector3.zero, Lib.inst.checkpointSign, "checkpointSign", "checkpointSign", transform));
-    Vector3 vup = new Vector3(-10.5f, 96);
-    num = new ScoreGfx(vup, Lib.inst.checkpointNums.list, transform, chunk.index+1, 2, 2, 1);
+    Vector3 numOffset = new Vector3(-10.5f, 96);
+    num = new ScoreGfx(numOffset, Lib.inst.checkpointNums.list, transform, chunk.index+1, 2, 2, 1);
   }
 
   public static Checkpoint Create (Pos p, Chunk chunk, bool hidden=false) {
-    Checkpoint cp = new Checkpoint(p,chunk,hidden);
-    return cp;
+    return new Checkpoint(p,chunk,hidden);
   }
 
   public static string StateStr(State s){
@@ -91,10 +90,10 @@ public class Checkpoint : StopPole {
   public void Select (bool animate) {
     if (state == State.HIDDEN) return;
     state = State.SELECTED;
-    Vector3 Fy = new Vector3(-4,16);
+    Vector3 fxOffset = new Vector3(-4,16);
     anim.SetScene(StateStr(state));
     if (animate) {
-      Tile.map.TempAnim(transform.localPosition + Fy,
+      Tile.map.TempAnim(transform.localPosition + fxOffset,
         "checkpointFx", Lib.inst.checkpointScenes, "fx", 0, 0, "fx");
       SoundManager.PlaySound("checkpoint");
     }

@@ -25,7 +25,7 @@ public class EndCannon : Tile {
 			gc.camControl.setTarget(ScreenVec(pos + new Pos(0, 2)), CameraControl.REVIVE_INTERPOLATION);
 			gc.state = GameController.State.ENDING;
 			gameObject.SetActive(false);
-			animFab = (GameObject)Object.Instantiate(Lib.inst.endCannonAnimFab);
+			animFab = Object.Instantiate(Lib.inst.endCannonAnimFab);
 			animFab.transform.SetParent(gc.anchor);
 			animFab.transform.localPosition = transform.localPosition;
 			gc.gameUI.HideUI();

@@ -37,7 +37,7 @@ public class PopUp : MonoBehaviour {
 	public static void CreatePopUp(ID id, Transform holder) {
 		if (activePopUp != null) activePopUp.Close();
 
-		GameObject go = (GameObject)Instantiate(Prefab(id));
+		GameObject go = Instantiate(Prefab(id));
 		go.transform.SetParent(holder, false);
 		PopUp p = go.GetComponent<PopUp>();
 		p.id = id;
@@ -91,7 +91,7 @@ public class PopUp : MonoBehaviour {
 				foreach (Chunk c in Map.chunkList) {
 					if (PlayerPrefs.GetInt("checkpoint:" + c.name, 0) != 1) continue;
 					Chunk chunk = c;
-					GameObject go = (GameObject)Instantiate(checkpointButton.gameObject);
+					GameObject go = Instantiate(checkpointButton.gameObject);
 					go.name = "checkpoint-" + chunk.name;
 					go.transform.SetParent(checkpointButton.transform.parent, false);
 					go.transform.localPosition = v;

@@ -165,7 +165,7 @@ public class Recycler : MonoBehaviour {
     }
 
 	public static GameObject Get(Vector3 v, GameObject prefab, string name = null, Transform parent = null) {
-		GameObject go = Instantiate (prefab) as GameObject;
+		GameObject go = Instantiate (prefab);
 		Transform t = go.transform;
 		go.name = name == null ? go.name : name;
 		t.SetParent (parent,false);

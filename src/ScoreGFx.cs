@@ -67,9 +67,9 @@ public class ScoreGfx : Gfx
         {
             // The digit's value indexes sprites, so sprites[0] to sprites[9] must be the digit
             // images in order.
-            int ch = (int)char.GetNumericValue(str[i]);
-            renderers[i] = Recycler.Get(new Vector3(0, 0, 0), sprites[ch], "scoreGfx", name : "scoreGfx"+ch);
-            totalWidth += (sprites[ch].bounds.size.x);
+            int digit = (int)char.GetNumericValue(str[i]);
+            renderers[i] = Recycler.Get(new Vector3(0, 0, 0), sprites[digit], "scoreGfx", name : "scoreGfx"+digit);
+            totalWidth += (sprites[digit].bounds.size.x);
             renderers[i].transform.SetParent(holder);
 
         }

@@ -58,8 +58,7 @@ public class Snapshot {
 
 	public static Sprite GetSprite(Vector3 camPos, Rect size, Rect section, Vector2 pivot, float pixelsToUnits, int cullingMask=0, bool transparency=true) {
 		var tex = Snapshot.GetTexture(camPos, size, pixelsToUnits, cullingMask, transparency);
-		Sprite spr = Sprite.Create(tex, section, pivot, pixelsToUnits);
-		return spr;
+		return Sprite.Create(tex, section, pivot, pixelsToUnits);
 	}
 
 	public const int TEX_MAX = 2048;
@@ -68,7 +67,7 @@ public class Snapshot {
 
 		var isEmpty = new Dictionary<int, bool>();
 
-		var cullingMask = LayerMask.NameToLayer(cullingMaskName);
+		var layer = LayerMask.NameToLayer(cullingMaskName);
 		// generate custom pivots for all tiles
 		for (var j = 0; j < height; j++) {
 			Vector3 pivot = new Vector3(0, j*stripHeight) + tileOffset;
@@ -84,11 +83,11 @@ public class Snapshot {
 					pivot.x = tile.transform.localPosition.x;
 					tile.transform.localPosition = pivot;
 
-					tile.layer = cullingMask;
+					tile.layer = layer;
 					int order = 1;
 
 					foreach (Transform child in tile.transform) {
-						child.gameObject.layer = cullingMask;
+						child.gameObject.layer = layer;
 						child.gameObject.GetComponent<SpriteRenderer>().sortingOrder = order++;
 					}
 				}

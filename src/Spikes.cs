@@ -75,20 +75,18 @@ public class Spikes : Tile
 		// Accomodate for sideward moving spikes
 		if (name == "SpikesLeft") // SPIKES LEFT
 		{
-			spikeRenderer = Recycler.Get(new Vector3(-16, 8), Lib.inst.spikesLeft[0], "groundSpikes", "spikesLeft", transform);
-			Anim n = map.AddAnim(spikeRenderer, Lib.inst.spikesScenes, "left");
+			spikeRenderer = Recycler.Get(new Vector3(-Map.SCALE, 8), Lib.inst.spikesLeft[0], "groundSpikes", "spikesLeft", transform);
+			leftAnim = map.AddAnim(spikeRenderer, Lib.inst.spikesScenes, "left");
 			renderers.Add(spikeRenderer);
-			n.SetFrame(gc.frameCount);
-			leftAnim = n;
+			leftAnim.SetFrame(gc.frameCount);
 		}
 		else if (name == "SpikesRight") // SPIKES RIGHT
 		{
 			// The right side spike reuses the spikesLeft sprite; only its scene differs.
-			spikeRenderer = Recycler.Get(new Vector3(16, 8), Lib.inst.spikesLeft[0], "groundSpikes", "spikesRight", transform);
-			Anim n = map.AddAnim(spikeRenderer, Lib.inst.spikesScenes, "right");
+			spikeRenderer = Recycler.Get(new Vector3(Map.SCALE, 8), Lib.inst.spikesLeft[0], "groundSpikes", "spikesRight", transform);
+			rightAnim = map.AddAnim(spikeRenderer, Lib.inst.spikesScenes, "right");
 			renderers.Add(spikeRenderer);
-			n.SetFrame(gc.frameCount);
-			rightAnim = n;
+			rightAnim.SetFrame(gc.frameCount);
 		}
 	}
 

@@ -110,13 +110,13 @@ public class VectorLine : VectorDrawing {
 	}
 	
 	public override void Draw () {
-		int num = p.Length-1;
+		int segments = p.Length-1;
 		// A width of 0 draws one-pixel GL lines. Any other width draws one quad per segment.
 		if (width == 0) {
 			//simpleline
 			GL.Begin(GL.LINES);
 			GL.Color(c);
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < segments; i++) {
 				GL.Vertex(p[i]);
 				GL.Vertex(p[i+1]);
 			}
@@ -124,7 +124,7 @@ public class VectorLine : VectorDrawing {
 			//thickline
 			GL.Begin(GL.QUADS);
 			GL.Color(c);
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < segments; i++) {
 				Vector3 dir = (new Vector3(p[i+1].y, p[i  ].x, p[i].z) - new Vector3(p[i  ].y, p[i+1].x, p[i].z)).normalized * width;
 				Vector3 m = new Vector3(p[i  ].x, p[i  ].y, p[i].z);
 				Vector3 n = new Vector3(p[i+1].x, p[i+1].y, p[i].z);
