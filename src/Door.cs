@@ -14,9 +14,9 @@ public class Door : Actor {
 
   public Door (string id, Pos p, Chunk chunk): base(id,p,chunk) {
     anim = Tile.map.AddAnim(renderer, Lib.inst.doorScenes, STATE_STR[state]+world, false);
-    BoxCollider2D[] collider2D = gameObject.GetComponents<BoxCollider2D>();
+    BoxCollider2D[] boxes = gameObject.GetComponents<BoxCollider2D>();
     // Needs at least two BoxCollider2D components; the taller one becomes the barrier.
-    this.collider = barrier = (collider2D[0].size.y > collider2D[1].size.y ? collider2D[0] : collider2D[1]);
+    this.collider = barrier = (boxes[0].size.y > boxes[1].size.y ? boxes[0] : boxes[1]);
     offset = OFFSET[world];
     bool sw = Tile.map.GetSwitchSetting(this);
     if (id.Contains("Closed")) {
@@ -76,11 +76,11 @@ public class Door : Actor {
       case State.OPENING:
       // Shrinks 5 units per frame from HEIGHT, e.g. frame 4 gives 96 - 20 = 76, while the offset
       // rises 2.5 per frame.
-      barrier.size = new Vector2(barrier.size.x, HEIGHT - (anim.frame*5f));
+      barrier.size = new Vector2(barrier.size.x, HEIGHT - (anim.frame*SIZE_STEP));
       barrier.offset = new Vector2(barrier.offset.x, offset + (anim.frame*OFFSET_STEP*Tile.WORLD_SCALE[world]));
       break;
       case State.CLOSING:
-      barrier.size = new Vector2(barrier.size.x, (anim.frame+1)*5f);
+      barrier.size = new Vector2(barrier.size.x, (anim.frame+1)*SIZE_STEP);
       barrier.offset = new Vector2(barrier.offset.x, offset + ((anim.scene.frames.Length-(anim.frame+1))*OFFSET_STEP*Tile.WORLD_SCALE[world]));
       break;
     }
@@ -129,15 +129,15 @@ public class Door : Actor {
   }
 
   public override void Reset () {
-    State active = State.CLOSED;
+    State defaultState = State.CLOSED;
     if (name.Contains("Closed")) {
-      active = State.CLOSED;
+      defaultState = State.CLOSED;
     } else {
-      active = State.OPEN;
+      defaultState = State.OPEN;
     }
     // Toggles only when neither the current nor the pending state matches the default, so a door
     // already heading there is left alone.
-    if (active != state && active != destState) {
+    if (defaultState != state && defaultState != destState) {
       SwitchToggle();
     }
   }
@@ -150,17 +150,17 @@ public class Door : Actor {
   /// Expects a five-character prefix followed by "Open" or "Closed", and swaps that word while
   /// keeping the rest.
   /// </summary>
-  public static string ToggleDoor (string state) {
-    string world = state.Substring(5);
-    string prefix = state.Substring(0,5);
+  public static string ToggleDoor (string id) {
+    string rest = id.Substring(5);
+    string prefix = id.Substring(0,5);
     string result = string.Empty;
     string post = string.Empty;
-    if (world.Contains("Open")) {
+    if (rest.Contains("Open")) {
       result = "Closed";
-      post = world.Substring(4);
+      post = rest.Substring(4);
     } else {
       result = "Open";
-      post = world.Substring(6);
+      post = rest.Substring(6);
     }
     return prefix+result+post;
   }

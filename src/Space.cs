@@ -159,9 +159,9 @@ public class Space : Tile
 	{
 		// Edges sit one 16-unit cell away in direction d on the opposite world's floor layer, so
 		// they act as floor for the other world.
-		BoxCollider2D collider = Recycler.Get(Tile.DIR_TO_STEP[d] * 16, renderer.sprite.bounds.size, Name: "Edge" + FLIP_WORLD[world], Parent: gameObject.transform, Layer: FLOOR_LAYER[FLIP_WORLD[world]]);
-		collider.enabled = activated;
-		edges.Add(collider);
+		BoxCollider2D edge = Recycler.Get(Tile.DIR_TO_STEP[d] * Map.SCALE, renderer.sprite.bounds.size, Name: "Edge" + FLIP_WORLD[world], Parent: gameObject.transform, Layer: FLOOR_LAYER[FLIP_WORLD[world]]);
+		edge.enabled = activated;
+		edges.Add(edge);
 	}
 
     public override void Reset()

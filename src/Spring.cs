@@ -16,15 +16,14 @@ public class Spring : Tile
         SetWorldById();
 
         // Collider
-        BoxCollider2D collider = Recycler.Get(Vector3.zero, new Vector2(renderer.sprite.bounds.size.x, 20), new Vector2(8, -14), Parent: gameObject.transform, Layer: TILE_LAYER[World.C]);
-        this.collider = collider;
+        this.collider = Recycler.Get(Vector3.zero, new Vector2(renderer.sprite.bounds.size.x, 20), new Vector2(8, -14), Parent: gameObject.transform, Layer: TILE_LAYER[World.C]);
         map.AddCollisionEnter(this.collider, Hit);
 
 		switch (world)
 		{
 			case World.B:
 				// Springs in world B are shifted down one 16-unit cell to sit under the floor.
-				transform.localPosition += new Vector3(0, -16);
+				transform.localPosition += new Vector3(0, -Map.SCALE);
 				break;
 			default:
 				break;
