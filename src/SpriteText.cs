@@ -268,7 +268,7 @@ public class SpriteText : MonoBehaviour {
 
         float maxPosLastSpace = 0; //for resetting maxPos upon a whitespace character
 
-        float maxWidthOnCurrentLine = 0;
+        float currentWordWidth = 0;
 
         SpriteRenderer sprite;
         GameObject obj;
@@ -307,10 +307,10 @@ public class SpriteText : MonoBehaviour {
 
 				if (numStr != "") 
 				{ 
-					int num = int.Parse(numStr);
-					if (num < spriteInserts.Length)
+					int insertIndex = int.Parse(numStr);
+					if (insertIndex < spriteInserts.Length)
 					{
-						specialSprite = spriteInserts[num];
+						specialSprite = spriteInserts[insertIndex];
 					}
 					else
 					{
@@ -336,7 +336,7 @@ public class SpriteText : MonoBehaviour {
 				maxPos = 0;
 				maxPosLastSpace = 0;
 				lastWordStart = 0;
-				maxWidthOnCurrentLine = 0;
+				currentWordWidth = 0;
                 currentLineHeight = lineSpacing;
 
 				currentLine = new List<SpriteRenderer>();
@@ -397,10 +397,10 @@ public class SpriteText : MonoBehaviour {
 				if (currentLine.Count > 0 && currentLine[currentLine.Count-1])
 				{
 					maxPos += tracking;
-					maxWidthOnCurrentLine += tracking;
+					currentWordWidth += tracking;
 				}
                 float w = characterSprite.rect.width;
-                maxWidthOnCurrentLine += w;
+                currentWordWidth += w;
 
                 maxPos += w;
 
@@ -423,9 +423,9 @@ public class SpriteText : MonoBehaviour {
                 // The next word starts at the slot after this space.
                 lastWordStart = currentLine.Count;
 
-                // Reset so that maxWidthOnCurrentLine measures only the current word, which
+                // Reset so that currentWordWidth measures only the current word, which
                 // becomes the new line's width after a wrap.
-                maxWidthOnCurrentLine = 0;
+                currentWordWidth = 0;
             }
 
 			// Wrapping uses the inner width: width minus border on both sides.
@@ -437,8 +437,8 @@ public class SpriteText : MonoBehaviour {
 				{
 					//no spaces on line: mid-word splitting needed
                     var sr = currentLine[currentLine.Count-1];
-                    float l = sr.sprite.rect.width;
-                    maxPos -= tracking + l;
+                    float glyphWidth = sr.sprite.rect.width;
+                    maxPos -= tracking + glyphWidth;
                     currentLine.Remove(sr);
                     ch = currentLineText[currentLineText.Length-1];
                     currentLineText = currentLineText.Substring(0, currentLineText.Length-1);
@@ -449,11 +449,11 @@ public class SpriteText : MonoBehaviour {
                     lineHeights.Add(currentLineHeight);
                     lineHeightsTotal += currentLineHeight;
 
-                    maxPos = l;
+                    maxPos = glyphWidth;
                     currentLineHeight = lineSpacing;
                     maxPosLastSpace = 0;
                     lastWordStart = 0;
-                    maxWidthOnCurrentLine = l;
+                    currentWordWidth = glyphWidth;
 
                     currentLine = new List<SpriteRenderer>();
                     currentLine.Add( sr );
@@ -480,7 +480,7 @@ public class SpriteText : MonoBehaviour {
 					currentLineText = nextLineText;
 
 					// The moved word's measured width becomes the new line's position.
-					maxPos = maxWidthOnCurrentLine;
+					maxPos = currentWordWidth;
 				}
 			}
 
